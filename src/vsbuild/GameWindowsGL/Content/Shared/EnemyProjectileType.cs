@@ -1,0 +1,12 @@
+namespace Platformer
+{
+    enum EnemyProjectileType
+    {
+        None, 
+        FlameDark, FlameBright, Spit, 
+        RedLaserWeak, RedLaserStrong, 
+        PurpleLaserWeak, PurpleLaserStrong, 
+        GreenLaserWeak, GreenLaserStrong, 
+        FlameBlueSpit, ZapperBall
+    }
+}

@@ -1,0 +1,9 @@
+namespace Platformer
+{
+    public enum FloatDirection
+    {
+        None = 0,
+        Up = -1,
+        Down = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Platformer
+{
+    enum SpikeTypeEnum
+    {
+        Light = 1, Heavy = 2,
+    }
+
+}
