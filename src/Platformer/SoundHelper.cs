@@ -27,7 +27,7 @@ namespace Platformer
         }
 
         public static void PlaySound(SoundEffect soundEffect, Vector2 playerPosition, Vector2 soundPosition,
-                                     float fPitch)
+                                     float fPitch = 0.0f)
         {
             float distance = Vector2.Distance(playerPosition, soundPosition);
             if (distance < MaxSoundDistance)

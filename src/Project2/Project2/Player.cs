@@ -617,7 +617,7 @@ namespace Platformer
                 isJumping = false;
             }
             
-			if (!isOnLadder && ShotTimer <= 0.0f && PlayerStatHolder.PlayerStatistics.BlasterType != PlayerStats.BlasterTypeEnum.Single)
+			if (!isOnLadder && ShotTimer <= 0.0f && PlayerStatHolder.PlayerStatistics.BlasterType != PlayerStats.BlasterTypeEnum.None)
 			{
 				if (gamePadState.IsButtonDown(Buttons.X) || gamePadState.IsButtonDown(Buttons.Y) 
 					|| keyboardState.IsKeyDown(Keys.LeftControl) || keyboardState.IsKeyDown(Keys.RightControl))

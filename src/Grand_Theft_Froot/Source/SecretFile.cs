@@ -1,0 +1,174 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Platformer
+{
+    /// <summary>
+    /// A secret file lying in the level. The Level adds it to the player's secret
+    /// unlocks when it is collected; the file itself floats up and fades away.
+    /// </summary>
+    class SecretFile
+    {
+        #region Fields
+
+        private const float MaxShowTime = 1.0f;
+        private const float FloatSpeed = 128.0f;
+
+        private Texture2D texture;
+        private SoundEffect collectedSound;
+        private Sparkles sparkleEffect;
+
+        /// <summary>
+        /// This is the position of the file. Once the file is collected,
+        /// it floats upwards from here.
+        /// </summary>
+        private Vector2 basePosition;
+
+        private bool _wasCollected;
+        private bool _shouldRemove;
+        private float ShowTime;
+
+        private Level level;
+
+        #endregion
+
+        #region Properties
+
+        public bool WasCollected
+        {
+            get { return _wasCollected; }
+        }
+
+        /// <summary>
+        /// True once the file has faded away after being collected. The Level
+        /// class removes the file from the game world when this is the case.
+        /// </summary>
+        public bool ShouldRemove
+        {
+            get { return _shouldRemove; }
+        }
+
+        /// <summary>
+        /// The level this file belongs to.
+        /// </summary>
+        public Level Level
+        {
+            get { return level; }
+        }
+
+        public Vector2 Position
+        {
+            get { return basePosition; }
+        }
+
+        public Circle BoundingCircle
+        {
+            get { return new Circle(Position, Tile.Width / 3.0f); }
+        }
+
+        #endregion
+
+        #region Initialization
+
+        public SecretFile(Level level, Vector2 position)
+        {
+            this.level = level;
+            this.basePosition = position;
+
+            _wasCollected = false;
+            _shouldRemove = false;
+
+            LoadContent();
+        }
+
+        /// <summary>
+        /// Loads the file texture and sound.
+        /// </summary>
+        public void LoadContent()
+        {
+            texture = Level.Content.Load<Texture2D>("Tiles/Objects/SecretFile");
+            collectedSound = Level.Content.Load<SoundEffect>("Sounds/SecretPickup");
+
+            Vector2 drawPosition = this.Position;
+            drawPosition.Y -= texture.Height / 2;
+            drawPosition.X -= texture.Width / 2;
+            sparkleEffect = new Sparkles(level, drawPosition, texture.Width, texture.Height, SparkleTypeEnum.Sparkle);
+        }
+
+        #endregion
+
+        #region Update and Draw
+
+        /// <summary>
+        /// Called when the player collects the file: starts fading it out and plays a sound.
+        /// </summary>
+        public void Collect()
+        {
+            _wasCollected = true;
+            ShowTime = MaxShowTime;
+            SoundHelper.PlaySound(collectedSound, 0f);
+        }
+
+        /// <summary>
+        /// Once collected, the file floats up and vanishes, then asks to be removed.
+        /// </summary>
+        public void Update(GameTime gameTime)
+        {
+            float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
+
+            if (_wasCollected && ShowTime > 0)
+            {
+                ShowTime = Math.Max(0.0f, ShowTime - elapsed);
+                if (ShowTime <= 0)
+                {
+                    _shouldRemove = true;
+                }
+
+                basePosition += new Vector2(0, -1.0f * FloatSpeed * elapsed);
+            }
+            else if (!_wasCollected)
+            {
+                sparkleEffect.Update(gameTime);
+            }
+        }
+
+        /// <summary>
+        /// Draws the file when it is on screen.
+        /// </summary>
+        public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
+        {
+            float startX = level.cameraPositionXAxis - Tile.Width;
+            float startY = level.cameraPositionYAxis - Tile.Height;
+
+            if (startX < 0)
+                startX = 0;
+            if (startY < 0)
+                startY = 0;
+
+            float endX = level.cameraPositionXAxis + spriteBatch.GraphicsDevice.Viewport.Width;
+            float endY = level.cameraPositionYAxis + spriteBatch.GraphicsDevice.Viewport.Height;
+
+            Vector2 drawPosition = this.Position;
+            drawPosition.Y -= texture.Height / 2;
+            drawPosition.X -= texture.Width / 2;
+
+            if (drawPosition.X >= startX && drawPosition.X <= endX &&
+                drawPosition.Y >= startY && drawPosition.Y <= endY)
+            {
+                if (!_shouldRemove && _wasCollected)
+                {
+                    spriteBatch.Draw(texture, drawPosition, Color.White * (ShowTime / MaxShowTime));
+                }
+                else if (!_shouldRemove)
+                {
+                    spriteBatch.Draw(texture, drawPosition, Color.White);
+                    sparkleEffect.Draw(gameTime, spriteBatch);
+                }
+            }
+        }
+
+        #endregion
+    }
+}

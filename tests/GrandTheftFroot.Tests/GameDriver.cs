@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Platformer;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GrandTheftFroot.Tests
+{
+    /// <summary>
+    /// Runs PlatformerGame as Program.Main does, frame by frame on a fixed clock, with key presses
+    /// fed to MonoGame's keyboard. Each driver is a fresh start of the game with its own save folder.
+    /// </summary>
+    public sealed class GameDriver : IDisposable
+    {
+        class DrivenGame : PlatformerGame
+        {
+            public void Step(GameTime gameTime)
+            {
+                FrameworkDispatcher.Update();
+                Update(gameTime);
+                if (BeginDraw())
+                {
+                    Draw(gameTime);
+                    EndDraw();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The keys MonoGame's keyboard reports as down; the game's window fills it in.
+        /// </summary>
+        static List<Keys> PressedKeys
+        {
+            get
+            {
+                return (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            }
+        }
+
+        static readonly TimeSpan FrameTime = TimeSpan.FromSeconds(1.0 / 30);
+
+        readonly DrivenGame game;
+        TimeSpan totalTime;
+
+        public string SaveFolder { get; private set; }
+
+        /// <summary>
+        /// Starts the game; the save folder of an earlier driver can be reused to test a restart.
+        /// </summary>
+        public GameDriver(string saveFolder = null)
+        {
+            SaveFolder = saveFolder ?? Directory.CreateTempSubdirectory("gtf-save").FullName;
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveFolder);
+
+            // A new process would start with nobody signed in and nothing loaded.
+            PlayerStatHolder.PlayerStatistics = null;
+            PlayerStatHolder.ProfileSignedIn = null;
+            PlayerStatHolder.SaveDevice = null;
+            PlayerStatHolder.SoundVolume = 10;
+            PlayerStatHolder.MusicVolume = 8;
+            PlayerStatHolder.VibrationTurnedOn = true;
+            SoundHelper.SongPlayingEnum = SongTypeEnum.None;
+            Gamer.SignedInGamers.gamers.Clear();
+            Guide.IsTrialMode = true;
+
+            game = new DrivenGame();
+            PressedKeys.Clear();
+            game.RunOneFrame();
+        }
+
+        public ScreenManager ScreenManager
+        {
+            get { return game.Components.OfType<ScreenManager>().Single(); }
+        }
+
+        public GameScreen[] Screens
+        {
+            get { return ScreenManager.GetScreens(); }
+        }
+
+        public T Screen<T>() where T : GameScreen
+        {
+            return Screens.OfType<T>().LastOrDefault();
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                totalTime += FrameTime;
+                game.Step(new GameTime(totalTime, FrameTime));
+            }
+        }
+
+        public void Seconds(double seconds)
+        {
+            Frames((int)Math.Ceiling(seconds / FrameTime.TotalSeconds));
+        }
+
+        /// <summary>
+        /// Presses and releases a key, holding it for the given frames.
+        /// </summary>
+        public void Press(Keys key, int holdFrames = 2)
+        {
+            PressedKeys.Add(key);
+            Frames(holdFrames);
+            PressedKeys.Remove(key);
+            Frames(2);
+        }
+
+        public void Hold(Keys key)
+        {
+            PressedKeys.Add(key);
+        }
+
+        public void Release(Keys key)
+        {
+            PressedKeys.Remove(key);
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds, failing after the given game time.
+        /// </summary>
+        public void Until(Func<bool> condition, double maxSeconds = 30)
+        {
+            for (int i = 0; !condition(); i++)
+            {
+                Assert.True(i * FrameTime.TotalSeconds < maxSeconds, "timed out; screens: " +
+                    string.Join(", ", Screens.Select(s => s.GetType().Name)));
+                Frames(1);
+            }
+        }
+
+        /// <summary>
+        /// From launch through the splash screens, press start and sign-in to the main menu.
+        /// </summary>
+        public void StartToMainMenu()
+        {
+            Until(() => Screen<PressStartScreen>() != null && Screen<PressStartScreen>().IsActive);
+            Press(Keys.Enter);
+            Until(() => Screen<MainMenuScreen>() != null && Screen<MainMenuScreen>().ScreenState == ScreenState.Active);
+        }
+
+        public void Dispose()
+        {
+            PressedKeys.Clear();
+            game.Dispose();
+        }
+    }
+}
