@@ -25,7 +25,7 @@ namespace Platformer
                 }
                 catch (Exception e)
                 {
-                    PlatformerGame.GamerServices.Game.Components.Clear();
+                    PlatformerGame.GamerServices.Game.Components?.Clear();
                     //Declare the exception parameter so we can debug it, else it can't be called externally
                     CrashDebugGame.exception = e;
                     //Create the crash screen and open it

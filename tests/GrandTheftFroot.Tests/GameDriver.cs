@@ -59,7 +59,18 @@ namespace GrandTheftFroot.Tests
             SaveFolder = saveFolder ?? Directory.CreateTempSubdirectory("gtf-save").FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveFolder);
 
-            // A new process would start with nobody signed in and nothing loaded.
+            ResetProcessState();
+
+            game = new DrivenGame();
+            PressedKeys.Clear();
+            game.RunOneFrame();
+        }
+
+        /// <summary>
+        /// A new process starts with nobody signed in, nothing loaded and no game listening for sign-outs.
+        /// </summary>
+        public static void ResetProcessState()
+        {
             PlayerStatHolder.PlayerStatistics = null;
             PlayerStatHolder.ProfileSignedIn = null;
             PlayerStatHolder.SaveDevice = null;
@@ -69,15 +80,22 @@ namespace GrandTheftFroot.Tests
             SoundHelper.SongPlayingEnum = SongTypeEnum.None;
             Gamer.SignedInGamers.gamers.Clear();
             Guide.IsTrialMode = true;
-
-            game = new DrivenGame();
-            PressedKeys.Clear();
-            game.RunOneFrame();
+            typeof(Accelerometer).GetField("isInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            typeof(SignedInGamer).GetField("SignedIn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(SignedInGamer).GetField("SignedOut", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         public ScreenManager ScreenManager
         {
             get { return game.Components.OfType<ScreenManager>().Single(); }
+        }
+
+        /// <summary>
+        /// True once the game has been told to exit.
+        /// </summary>
+        public bool ExitRequested
+        {
+            get { return (bool)typeof(Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game); }
         }
 
         public GameScreen[] Screens
@@ -92,16 +110,24 @@ namespace GrandTheftFroot.Tests
 
         public void Frames(int count)
         {
+            Frames(count, FrameTime);
+        }
+
+        void Frames(int count, TimeSpan frameTime)
+        {
             for (int i = 0; i < count; i++)
             {
-                totalTime += FrameTime;
-                game.Step(new GameTime(totalTime, FrameTime));
+                totalTime += frameTime;
+                game.Step(new GameTime(totalTime, frameTime));
             }
         }
 
-        public void Seconds(double seconds)
+        /// <summary>
+        /// Runs the game for the given time; long waits may use longer frames.
+        /// </summary>
+        public void Seconds(double seconds, double frameSeconds = 1.0 / 30)
         {
-            Frames((int)Math.Ceiling(seconds / FrameTime.TotalSeconds));
+            Frames((int)Math.Ceiling(seconds / frameSeconds), TimeSpan.FromSeconds(frameSeconds));
         }
 
         /// <summary>
@@ -143,7 +169,14 @@ namespace GrandTheftFroot.Tests
         /// </summary>
         public void StartToMainMenu()
         {
-            Until(() => Screen<PressStartScreen>() != null && Screen<PressStartScreen>().IsActive);
+            // Each splash screen can be skipped.
+            Until(() =>
+            {
+                GameScreen top = Screens.Last();
+                if (top.IsActive && (top is AutosaveSplashScreen || top is PresentsSplashScreen || top is GTFSplashScreen))
+                    Press(Keys.Enter);
+                return top is PressStartScreen && top.IsActive;
+            });
             Press(Keys.Enter);
             Until(() => Screen<MainMenuScreen>() != null && Screen<MainMenuScreen>().ScreenState == ScreenState.Active);
         }

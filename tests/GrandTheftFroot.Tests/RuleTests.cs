@@ -1,0 +1,47 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Platformer;
+using Xunit;
+
+namespace GrandTheftFroot.Tests
+{
+    public class RuleTests
+    {
+        static InputState Pressed(params Keys[] keys)
+        {
+            InputState input = new InputState();
+            for (int i = 0; i < InputState.MaxInputs; i++)
+                input.CurrentKeyboardStates[i] = new KeyboardState(keys);
+            return input;
+        }
+
+        [Fact]
+        public void InputStateMapsKeysToMenuActionsOnlyWhenNewlyPressed()
+        {
+            PlayerIndex player;
+            Assert.True(Pressed(Keys.Enter).IsMenuSelect(null, out player));
+            Assert.True(Pressed(Keys.Space).IsMenuSelect(PlayerIndex.Two, out player));
+            Assert.Equal(PlayerIndex.Two, player);
+            Assert.True(Pressed(Keys.Escape).IsMenuCancel(null, out player));
+            Assert.True(Pressed(Keys.Escape).IsPauseGame(null));
+            Assert.False(Pressed(Keys.Enter).IsPauseGame(null));
+            Assert.True(Pressed(Keys.Left).IsMenuLeft(null));
+            Assert.True(Pressed(Keys.Right).IsMenuRight(null));
+            Assert.False(Pressed(Keys.Right).IsMenuDown(null));
+
+            // A key held since the last update is no new press.
+            InputState held = Pressed(Keys.Enter);
+            held.LastKeyboardStates[0] = new KeyboardState(Keys.Enter);
+            Assert.False(held.IsMenuSelect(PlayerIndex.One, out player));
+        }
+
+        [Fact]
+        public void BreakTextIntoLinesWrapsWordsKeepsBreaksAndLimitsLines()
+        {
+            Assert.Equal("Please note, you can keep replaying\nto get as far",
+                Fonts.BreakTextIntoLines("Please note, you can keep replaying to get as far", 36, 10));
+            Assert.Equal("one\n\ntwo", Fonts.BreakTextIntoLines("one\n\ntwo", 36, 10));
+            Assert.Equal("aa bb\ncc dd", Fonts.BreakTextIntoLines("aa bb cc dd ee", 5, 2));
+        }
+    }
+}
