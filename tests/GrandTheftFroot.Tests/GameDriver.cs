@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Platformer;
@@ -19,16 +21,26 @@ namespace GrandTheftFroot.Tests
     /// </summary>
     public sealed class GameDriver : IDisposable
     {
+        /// <summary>
+        /// The game is updated every frame and drawn every fourth, the draw covering the time of four frames.
+        /// </summary>
+        const int DrawEvery = 4;
+
         class DrivenGame : PlatformerGame
         {
+            int frame;
+            TimeSpan undrawnTime;
+
             public void Step(GameTime gameTime)
             {
                 FrameworkDispatcher.Update();
                 Update(gameTime);
-                if (BeginDraw())
+                undrawnTime += gameTime.ElapsedGameTime;
+                if (++frame % DrawEvery == 0 && BeginDraw())
                 {
-                    Draw(gameTime);
+                    Draw(new GameTime(gameTime.TotalGameTime, undrawnTime));
                     EndDraw();
+                    undrawnTime = TimeSpan.Zero;
                 }
             }
         }
@@ -83,6 +95,8 @@ namespace GrandTheftFroot.Tests
             typeof(Accelerometer).GetField("isInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             typeof(SignedInGamer).GetField("SignedIn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(SignedInGamer).GetField("SignedOut", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(SoundEffect).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
+                .GetMethod("EnsureInitialized", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
         }
 
         public ScreenManager ScreenManager
@@ -179,6 +193,86 @@ namespace GrandTheftFroot.Tests
             });
             Press(Keys.Enter);
             Until(() => Screen<MainMenuScreen>() != null && Screen<MainMenuScreen>().ScreenState == ScreenState.Active);
+        }
+
+        /// <summary>
+        /// Loads a level from its text, as GameplayScreen loads a level file.
+        /// </summary>
+        internal Level LoadLevel(string text, int levelIndex = 1)
+        {
+            return new Level(game.Content, new MemoryStream(Encoding.UTF8.GetBytes(text)), levelIndex, false, false);
+        }
+
+        /// <summary>
+        /// Plays a level on its own for the given frames, the player reading the keyboard as in GameplayScreen.
+        /// </summary>
+        internal void PlayLevel(Level level, int frames)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                totalTime += FrameTime;
+                level.Player.HandleInput(GamePad.GetState(PlayerIndex.One));
+                level.Update(new GameTime(totalTime, FrameTime));
+            }
+        }
+
+        /// <summary>
+        /// The level of the gameplay screen being played.
+        /// </summary>
+        internal Level Level
+        {
+            get
+            {
+                return (Level)typeof(GameplayScreen).GetField("level", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(Screen<GameplayScreen>());
+            }
+        }
+
+        float PlayerX
+        {
+            get { return Level.Player.Position.X; }
+        }
+
+        /// <summary>
+        /// Runs to the middle of a column of the level, as a player watching the screen would.
+        /// </summary>
+        public void Walk(int column)
+        {
+            float target = column * Tile.Width + Tile.Width / 2;
+            for (int i = 0; (Math.Abs(PlayerX - target) > 3 || !Level.Player.IsOnGround) && !Level.ReachedExit; i++)
+            {
+                Assert.True(i < 600, "stuck at " + Level.Player.Position);
+                Keys toward = PlayerX < target ? Keys.Right : Keys.Left;
+                PressedKeys.Clear();
+                if (Math.Abs(PlayerX - target) > 3)
+                    PressedKeys.Add(toward);
+                Frames(1);
+            }
+            PressedKeys.Clear();
+            Frames(3);
+        }
+
+        /// <summary>
+        /// Jumps towards a column (direction +1 right, -1 left, 0 straight up) and lands there.
+        /// </summary>
+        public void Jump(int direction, int column)
+        {
+            Keys toward = direction > 0 ? Keys.Right : Keys.Left;
+            float target = column * Tile.Width + Tile.Width / 2;
+            if (direction != 0)
+                PressedKeys.Add(toward);
+            PressedKeys.Add(Keys.Space);
+            for (int frame = 0; frame < 2 || !Level.Player.IsOnGround; frame++)
+            {
+                Assert.True(frame < 150, "no landing at " + Level.Player.Position);
+                if (frame == 10)
+                    PressedKeys.Remove(Keys.Space);
+                if (direction * (PlayerX - target) >= -6)
+                    PressedKeys.Remove(toward);
+                Frames(1);
+            }
+            PressedKeys.Clear();
+            Walk(column);
         }
 
         public void Dispose()

@@ -43,5 +43,35 @@ namespace GrandTheftFroot.Tests
             Assert.Equal("one\n\ntwo", Fonts.BreakTextIntoLines("one\n\ntwo", 36, 10));
             Assert.Equal("aa bb\ncc dd", Fonts.BreakTextIntoLines("aa bb cc dd ee", 5, 2));
         }
+    
+        [Fact]
+        public void ExperienceLevelsThePlayerUpWithPointsToSpendUpToLevelFifty()
+        {
+            PlayerStatHolder.SaveDevice = null;
+            PlayerStats stats = new PlayerStats();
+
+            Assert.False(stats.AddExperience(700));
+            Assert.True(stats.AddExperience(100));
+            Assert.Equal(2, stats.PlayerLevel);
+            Assert.Equal(50, stats.Experience);
+            Assert.Equal(1300, stats.ExperienceNeeded);
+            Assert.True(stats.HasPoints());
+
+            // A big gain levels up once, leaving the experience just short of the next level.
+            Assert.True(stats.AddExperience(5000));
+            Assert.Equal(3, stats.PlayerLevel);
+            Assert.Equal(1849, stats.Experience);
+            Assert.Equal(4, stats.PointsToAllocate);
+
+            stats.PlayerLevel = 49;
+            Assert.True(stats.AddExperience(stats.ExperienceNeeded));
+            Assert.True(stats.IsMaxLevel);
+            Assert.Equal(4, stats.PointsToAllocate);
+            Assert.False(stats.AddExperience(1000));
+
+            stats.SetChallengeStats();
+            Assert.False(stats.AddExperience(100000));
+            Assert.Equal(35, stats.PlayerLevel);
+        }
     }
 }

@@ -31,6 +31,7 @@ namespace Platformer
         private float ShowTime;
 
         private Level level;
+        private string textureName;
 
         #endregion
 
@@ -73,9 +74,18 @@ namespace Platformer
         #region Initialization
 
         public Battery(Level level, Vector2 position)
+            : this(level, position, "Sprites/BatteryPack")
+        {
+        }
+
+        /// <summary>
+        /// A pick-up of the battery's kind drawn with another texture.
+        /// </summary>
+        protected Battery(Level level, Vector2 position, string textureName)
         {
             this.level = level;
             this.basePosition = position;
+            this.textureName = textureName;
 
             _wasCollected = false;
             _shouldRemove = false;
@@ -84,11 +94,11 @@ namespace Platformer
         }
 
         /// <summary>
-        /// Loads the battery texture and sound.
+        /// Loads the texture and sound.
         /// </summary>
         public void LoadContent()
         {
-            texture = Level.Content.Load<Texture2D>("Sprites/BatteryPack");
+            texture = Level.Content.Load<Texture2D>(textureName);
             collectedSound = Level.Content.Load<SoundEffect>("Sounds/SecretPickup");
 
             Vector2 drawPosition = this.Position;

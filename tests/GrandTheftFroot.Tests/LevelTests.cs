@@ -1,0 +1,81 @@
+using System;
+using Microsoft.Xna.Framework.Input;
+using Platformer;
+using Xunit;
+
+namespace GrandTheftFroot.Tests
+{
+    public class LevelTests
+    {
+        /// <summary>
+        /// A level file: the main tiles, then blank background and foreground sections of the same size.
+        /// </summary>
+        static string LevelText(params string[] rows)
+        {
+            string background = "", foreground = "";
+            foreach (string row in rows)
+            {
+                background += new string('.', row.Length) + "\n";
+                foreground += new string('!', row.Length) + "\n";
+            }
+            return string.Join("\n", rows) + "\n[background]\n" + background + "[foreground]\n" + foreground;
+        }
+
+        [Fact]
+        public void LevelFilesAreCheckedWhenTheyLoad()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                PlayerStatHolder.PlayerStatistics = new PlayerStats();
+
+                Assert.Contains("length of line", Assert.ThrowsAny<Exception>(() => game.LoadLevel(LevelText("/!\"", "???", "??"))).Message);
+                Assert.Contains("Unsupported tile type character", Assert.Throws<NotSupportedException>(() => game.LoadLevel(LevelText("/Ж\"", "???"))).Message);
+                Assert.Equal("A level must have a starting point.", Assert.Throws<NotSupportedException>(() => game.LoadLevel(LevelText("!!\"", "???"))).Message);
+                Assert.Equal("A level may only have one starting point.", Assert.Throws<NotSupportedException>(() => game.LoadLevel(LevelText("//\"", "???"))).Message);
+                Assert.Equal("A level must have an exit or a boss.", Assert.Throws<NotSupportedException>(() => game.LoadLevel(LevelText("/!!", "???"))).Message);
+                Assert.Equal("A level may only have one exit.", Assert.Throws<NotSupportedException>(() => game.LoadLevel(LevelText("/\"\"", "???"))).Message);
+
+                Level level = game.LoadLevel(LevelText("/!\"", "???"));
+                Assert.Equal(3, level.Width);
+                Assert.Equal(2, level.Height);
+            }
+        }
+
+        [Fact]
+        public void TheExitOpensOnlyWhenEveryFruitIsCollected()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                PlayerStatHolder.PlayerStatistics = new PlayerStats();
+                Level level = game.LoadLevel(LevelText(
+                    "!!!#!!",
+                    "!!!!!!",
+                    "/!!!!\"",
+                    "??????"));
+
+                // Along the floor the fruit stays out of reach, and the exit stays shut.
+                game.Hold(Keys.Right);
+                game.PlayLevel(level, 90);
+                Assert.Equal(0, level.FruitCollected);
+                Assert.False(level.ReachedExit);
+
+                // Back under the fruit, jump for it, and the exit lets the player out.
+                game.Release(Keys.Right);
+                game.Hold(Keys.Left);
+                while (level.Player.Position.X > 140)
+                    game.PlayLevel(level, 1);
+                game.Release(Keys.Left);
+                game.PlayLevel(level, 10);
+                game.Hold(Keys.Space);
+                game.PlayLevel(level, 20);
+                game.Release(Keys.Space);
+                game.PlayLevel(level, 40);
+                Assert.Equal(1, level.FruitCollected);
+
+                game.Hold(Keys.Right);
+                game.PlayLevel(level, 90);
+                Assert.True(level.ReachedExit);
+            }
+        }
+    }
+}
