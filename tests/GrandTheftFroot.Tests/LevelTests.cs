@@ -77,5 +77,29 @@ namespace GrandTheftFroot.Tests
                 Assert.True(level.ReachedExit);
             }
         }
+    
+        [Fact]
+        public void TheEscapeLevelKillsThePlayerWhenItsTimerRunsOut()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                PlayerStatHolder.PlayerStatistics = new PlayerStats();
+                Level escape = game.LoadLevel(LevelText("/!!\"", "????"), 45);
+                game.PlayLevel(escape, 13 * 30);
+                Assert.True(escape.Player.IsAlive);
+                game.PlayLevel(escape, 30);
+                Assert.False(escape.Player.IsAlive);
+
+                // A level 50 player has three seconds less; other levels have no timer.
+                PlayerStatHolder.PlayerStatistics.PlayerLevel = 50;
+                escape = game.LoadLevel(LevelText("/!!\"", "????"), 45);
+                game.PlayLevel(escape, 11 * 30);
+                Assert.False(escape.Player.IsAlive);
+
+                Level other = game.LoadLevel(LevelText("/!!\"", "????"), 44);
+                game.PlayLevel(other, 15 * 30);
+                Assert.True(other.Player.IsAlive);
+            }
+        }
     }
 }

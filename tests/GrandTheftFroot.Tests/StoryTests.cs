@@ -11,9 +11,11 @@ namespace GrandTheftFroot.Tests
     /// </summary>
     public class StoryTests
     {
+        /// <summary>
+        /// From the main menu: Play Game, Story.
+        /// </summary>
         internal static void StartStory(GameDriver game)
         {
-            game.StartToMainMenu();
             game.Press(Keys.Enter);
             game.Until(() => game.Screen<PlayGameMenuScreen>() != null && game.Screen<PlayGameMenuScreen>().IsActive);
             game.Press(Keys.Enter);
@@ -24,6 +26,7 @@ namespace GrandTheftFroot.Tests
         {
             using (GameDriver game = new GameDriver())
             {
+                game.StartToMainMenu();
                 StartStory(game);
                 game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
                 game.Press(Keys.Enter);
@@ -55,6 +58,7 @@ namespace GrandTheftFroot.Tests
         {
             using (GameDriver game = new GameDriver())
             {
+                game.StartToMainMenu();
                 StartStory(game);
                 game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
                 game.Press(Keys.Enter);

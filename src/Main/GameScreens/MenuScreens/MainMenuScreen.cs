@@ -47,6 +47,7 @@ namespace Platformer
             MenuEntries.Add(optionsMenuEntry);
             MenuEntries.Add(purchaseMenuEntry);
             MenuEntries.Add(exitMenuEntry);
+            MenuEntries.Add(editorMenuEntry);
         }
 
 
