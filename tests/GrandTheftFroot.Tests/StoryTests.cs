@@ -88,5 +88,112 @@ namespace GrandTheftFroot.Tests
                 Assert.Equal("2", File.ReadAllLines(Path.Combine(game.SaveFolder, "GrandTheftFroot", "PlayerStats"))[14]);
             }
         }
+
+        /// <summary>
+        /// From the main menu of a player whose next level is the given one: the map, the level select, the level.
+        /// </summary>
+        internal static void PlayNextLevel(GameDriver game, int playerWorld)
+        {
+            PlayerStatHolder.PlayerStatistics.PlayerWorld = playerWorld;
+            PlayerStatHolder.PlayerStatistics.HasVisitedShop = true;
+            StartStory(game);
+            game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive);
+            game.Press(Keys.Enter);
+            game.Until(() => game.Screen<PlayerLevelSelectScreen>() != null && game.Screen<PlayerLevelSelectScreen>().IsActive);
+            game.Press(Keys.Enter);
+            game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().IsActive, 60);
+            Assert.Equal(playerWorld, game.Screen<GameplayScreen>().LevelNumber);
+        }
+
+        [Fact]
+        public void APlayerWhoDiesRetriesTheLevelAndKeepsOnlyTheCoinsHeHad()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                game.StartToMainMenu();
+                PlayerStatHolder.PlayerStatistics.Coins = 40;
+                PlayNextLevel(game, 6);
+                GameplayScreen died = game.Screen<GameplayScreen>();
+
+                // Level 6 opens onto a gold coin and then an acid pool.
+                game.Hold(Keys.Right);
+                game.Until(() => !game.Level.Player.IsAlive, 20);
+                game.Release(Keys.Right);
+                game.Until(() => game.Screen<GameplayScreen>() != died && game.Screen<GameplayScreen>() != null
+                    && game.Screen<GameplayScreen>().IsActive, 60);
+
+                Assert.Equal(6, game.Screen<GameplayScreen>().LevelNumber);
+                Assert.True(game.Level.Player.IsAlive);
+                Assert.Equal(6, PlayerStatHolder.PlayerStatistics.PlayerWorld);
+                Assert.Equal(50, PlayerStatHolder.PlayerStatistics.Coins);
+            }
+        }
+
+        [Fact]
+        public void TheShopSellsHealthPacksForCoinsAndLeadsOnToTheMap()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                game.StartToMainMenu();
+                PlayerStats stats = PlayerStatHolder.PlayerStatistics;
+                stats.PlayerWorld = 5;
+                stats.Coins = 200;
+                int packs = stats.HealthPacks;
+
+                // A player who has not been to the shop finds the map on it.
+                StartStory(game);
+                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive);
+                game.Press(Keys.Enter);
+                game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().IsActive, 60);
+                Assert.Equal(0, game.Screen<GameplayScreen>().LevelNumber);
+                game.Press(Keys.Enter);
+
+                // The health computer sells a pack for 95 coins while the player can pay.
+                game.Walk(5);
+                game.Press(Keys.Enter);
+                game.Press(Keys.Enter);
+                game.Press(Keys.Enter);
+                Assert.Equal(packs + 2, stats.HealthPacks);
+                Assert.Equal(10, stats.Coins);
+                Assert.Equal(10, game.Level.CoinsCollected);
+
+                game.Walk(21);
+                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive, 60);
+                Assert.True(stats.HasVisitedShop);
+                Assert.Equal(5, stats.PlayerWorld);
+            }
+        }
+
+        [Fact]
+        public void TheGiantSlugShotDeadEndsMountainPass()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                game.StartToMainMenu();
+
+                // A player who has found the battery and spent his points on the blaster.
+                PlayerStats stats = PlayerStatHolder.PlayerStatistics;
+                stats.BlasterType = PlayerStats.BlasterTypeEnum.Basic;
+                stats.WeaponPoints = 10;
+                stats.ManaPoints = 20;
+                PlayNextLevel(game, 14);
+                game.Walk(3);
+                game.Press(Keys.Right, 1);
+                game.Until(() =>
+                {
+                    game.Press(Keys.RightControl);
+                    Assert.True(game.Level.Player.IsAlive);
+                    return game.Level.ReachedExit;
+                }, 300);
+
+                // The slug's experience brings level-up points to spend first.
+                game.Until(() => game.Screen<PlayerStatusScreen>() != null && game.Screen<PlayerStatusScreen>().IsActive);
+                game.Press(Keys.Escape);
+                game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
+                game.Press(Keys.Enter);
+                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive, 60);
+                Assert.Equal(15, PlayerStatHolder.PlayerStatistics.PlayerWorld);
+            }
+        }
     }
 }
