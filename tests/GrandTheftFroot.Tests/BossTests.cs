@@ -1,0 +1,142 @@
+using System;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Platformer;
+using Xunit;
+
+namespace GrandTheftFroot.Tests
+{
+    /// <summary>
+    /// The bosses of Storage Facility, Volcano Pass and Processing Plant, each fought from its story level
+    /// by a late-game player; the boss's death ends the level and the story goes on.
+    /// </summary>
+    public class BossTests
+    {
+        /// <summary>
+        /// From the main menu, a level-40 player whose 78 points are spent, as the status screen leaves them,
+        /// goes to the boss level.
+        /// </summary>
+        static void PlayBossLevel(GameDriver game, int level)
+        {
+            Guide.IsTrialMode = false;
+            game.StartToMainMenu();
+            PlayerStats stats = PlayerStatHolder.PlayerStatistics;
+            stats.PlayerLevel = 40;
+            stats.ExperienceNeeded = 750 + 39 * 550;
+            stats.HealthPoints = 18;
+            stats.WeaponPoints = 22;
+            stats.ManaPoints = 22;
+            stats.JumpPoints = 16;
+            stats.BlasterType = PlayerStats.BlasterTypeEnum.Upgraded;
+            stats.HasArmour = true;
+            stats.HealthPacks = 6;
+            StoryTests.PlayNextLevel(game, level);
+        }
+
+        /// <summary>
+        /// Fires weak shots until the condition holds, the player staying alive.
+        /// </summary>
+        static void ShootUntil(GameDriver game, Func<bool> condition, double maxSeconds)
+        {
+            game.Until(() =>
+            {
+                game.Press(Keys.RightControl);
+                Assert.True(game.Level.Player.IsAlive);
+                return condition();
+            }, maxSeconds);
+        }
+
+        /// <summary>
+        /// A boss's experience is no level-up at level 40, so no status screen comes before the map.
+        /// </summary>
+        static void BossDeathLeadsToTheMap(GameDriver game, int nextWorld)
+        {
+            game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive, 30);
+            Assert.Equal(nextWorld, PlayerStatHolder.PlayerStatistics.PlayerWorld);
+        }
+
+        [Fact]
+        public void TheDroneMechShotDeadEndsStorageFacility()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                PlayBossLevel(game, 24);
+
+                // The mech runs to and fro in the pit below the ledge the player starts on.
+                ShootUntil(game, () => game.Level.ReachedExit, 60);
+                BossDeathLeadsToTheMap(game, 25);
+            }
+        }
+
+        [Fact]
+        public void TheGiantBlobShotDeadEndsVolcanoPass()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                PlayBossLevel(game, 34);
+
+                // The blob, woken by the player close by, stays in the pit next to the starting ledge.
+                ShootUntil(game, () => game.Level.ReachedExit, 60);
+                BossDeathLeadsToTheMap(game, 35);
+            }
+        }
+
+        [Fact]
+        public void TheFrootProcessorWithItsShieldHackedDownSixTimesLeadsToTheEscape()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                PlayBossLevel(game, 44);
+
+                // Walk stops within 3 px, which a player this fast overshoots back and forth.
+                Action<int> runTo = column =>
+                {
+                    float x = column * Tile.Width + Tile.Width / 2;
+                    int direction = game.Level.Player.Position.X < x ? 1 : -1;
+                    Keys toward = direction > 0 ? Keys.Right : Keys.Left;
+
+                    // Letting go of the key a slide's length before the middle of the column.
+                    game.Hold(toward);
+                    game.Until(() => direction * (x - game.Level.Player.Position.X) < 30, 10);
+                    game.Release(toward);
+                    game.Frames(10);
+                };
+
+                // The shield stops every shot until a shield computer is hacked.
+                for (int i = 0; i < 12; i++)
+                    game.Press(Keys.RightControl);
+                game.Seconds(3);
+                Assert.Equal(1f, game.Level.BossInterface.GetHealth());
+
+                // Along the corridor the hack card at the entrance opens the first control; the player
+                // then fights from the card drop in the middle, which gives a card each time the shield
+                // comes back up, picked up on the way to the next control.
+                runTo(18);
+                foreach (int control in new[] { 16, 11, 21, 26, 31 })
+                {
+                    // Five hits and the shield is back up: the shots stop hurting.
+                    float health = -1;
+                    int unchanged = 0;
+                    ShootUntil(game, () =>
+                    {
+                        unchanged = game.Level.BossInterface.GetHealth() == health ? unchanged + 1 : 0;
+                        health = game.Level.BossInterface.GetHealth();
+                        return unchanged == 15;
+                    }, 30);
+                    runTo(control);
+
+                    // Back to the drop from the left, facing the processor.
+                    runTo(15);
+                    runTo(18);
+                }
+
+                // With all six computers down the shield stays down.
+                ShootUntil(game, () => game.Level.ReachedExit, 90);
+                game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().LevelNumber == 45
+                    && game.Screen<GameplayScreen>().IsActive, 30);
+                Assert.Equal(5, game.Screen<GameplayScreen>().PlayerWorld);
+                Assert.Equal(45, PlayerStatHolder.PlayerStatistics.PlayerWorld);
+            }
+        }
+    }
+}
