@@ -106,6 +106,26 @@ namespace GrandTheftFroot.Tests
         }
 
         [Fact]
+        public void TheLastTrainingLevelOpensItsDoorsWithHackCardsAndLeadsToTheMap()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                game.StartToMainMenu();
+                PlayNextLevel(game, 4);
+
+                // A card for the laser door's control, then one for the steel door's.
+                game.Walk(4);
+                game.Walk(7);
+                game.Walk(15);
+                game.Walk(19);
+                game.Walk(33);
+                Assert.True(game.Level.ReachedExit);
+                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive, 60);
+                Assert.Equal(5, PlayerStatHolder.PlayerStatistics.PlayerWorld);
+            }
+        }
+
+        [Fact]
         public void APlayerWhoDiesRetriesTheLevelAndKeepsOnlyTheCoinsHeHad()
         {
             using (GameDriver game = new GameDriver())
