@@ -62,8 +62,10 @@ namespace GrandTheftFroot.Tests
             {
                 PlayBossLevel(game, 24);
 
-                // The mech runs to and fro in the pit below the ledge the player starts on.
+                // Woken by the first shot across the hall, the mech fires bursts of zapper balls, shields itself
+                // after five hits, then runs at the player, jumping the dip, and back.
                 ShootUntil(game, () => game.Level.ReachedExit, 60);
+                Assert.True(game.Level.Player.Health < PlayerStatHolder.PlayerStatistics.PlayerHealth);
                 BossDeathLeadsToTheMap(game, 25);
             }
         }
@@ -75,8 +77,10 @@ namespace GrandTheftFroot.Tests
             {
                 PlayBossLevel(game, 34);
 
-                // The blob, woken by the player close by, stays in the pit next to the starting ledge.
+                // Woken by the first shot across the cave, the blob spits flame balls at the player from afar
+                // and is shot dead before its salvos are over and it would crawl at him.
                 ShootUntil(game, () => game.Level.ReachedExit, 60);
+                Assert.True(game.Level.Player.Health < PlayerStatHolder.PlayerStatistics.PlayerHealth);
                 BossDeathLeadsToTheMap(game, 35);
             }
         }
