@@ -34,54 +34,23 @@ namespace GrandTheftFroot.Tests
         }
 
         /// <summary>
-        /// Fires weak shots until the condition holds, the player staying alive.
+        /// Woken by the first shot from across the level, the drone mech (24) fires bursts of zapper balls, shields
+        /// itself after five hits and runs at the player, jumping the dip; the giant blob (34) spits flame balls from
+        /// afar. Each is shot dead and its death ends the level; a boss's experience is no level-up at level 40, so
+        /// the map follows without the status screen.
         /// </summary>
-        static void ShootUntil(GameDriver game, Func<bool> condition, double maxSeconds)
-        {
-            game.Until(() =>
-            {
-                game.Press(Keys.RightControl);
-                Assert.True(game.Level.Player.IsAlive);
-                return condition();
-            }, maxSeconds);
-        }
-
-        /// <summary>
-        /// A boss's experience is no level-up at level 40, so no status screen comes before the map.
-        /// </summary>
-        static void BossDeathLeadsToTheMap(GameDriver game, int nextWorld)
-        {
-            game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive, 30);
-            Assert.Equal(nextWorld, PlayerStatHolder.PlayerStatistics.PlayerWorld);
-        }
-
-        [Fact]
-        public void TheDroneMechShotDeadEndsStorageFacility()
+        [Theory]
+        [InlineData(24)]
+        [InlineData(34)]
+        public void TheDroneMechAndTheGiantBlobFightBackAndTheirDeathEndsTheirWorld(int level)
         {
             using (GameDriver game = new GameDriver())
             {
-                PlayBossLevel(game, 24);
-
-                // Woken by the first shot across the hall, the mech fires bursts of zapper balls, shields itself
-                // after five hits, then runs at the player, jumping the dip, and back.
-                ShootUntil(game, () => game.Level.ReachedExit, 60);
+                PlayBossLevel(game, level);
+                game.ShootUntil(() => game.Level.ReachedExit, 60);
                 Assert.True(game.Level.Player.Health < PlayerStatHolder.PlayerStatistics.PlayerHealth);
-                BossDeathLeadsToTheMap(game, 25);
-            }
-        }
-
-        [Fact]
-        public void TheGiantBlobShotDeadEndsVolcanoPass()
-        {
-            using (GameDriver game = new GameDriver())
-            {
-                PlayBossLevel(game, 34);
-
-                // Woken by the first shot across the cave, the blob spits flame balls at the player from afar
-                // and is shot dead before its salvos are over and it would crawl at him.
-                ShootUntil(game, () => game.Level.ReachedExit, 60);
-                Assert.True(game.Level.Player.Health < PlayerStatHolder.PlayerStatistics.PlayerHealth);
-                BossDeathLeadsToTheMap(game, 35);
+                game.UntilActive<PlayerMapScreen>(30);
+                Assert.Equal(level + 1, PlayerStatHolder.PlayerStatistics.PlayerWorld);
             }
         }
 
@@ -121,7 +90,7 @@ namespace GrandTheftFroot.Tests
                     // Five hits and the shield is back up: the shots stop hurting.
                     float health = -1;
                     int unchanged = 0;
-                    ShootUntil(game, () =>
+                    game.ShootUntil(() =>
                     {
                         unchanged = game.Level.BossInterface.GetHealth() == health ? unchanged + 1 : 0;
                         health = game.Level.BossInterface.GetHealth();
@@ -135,7 +104,7 @@ namespace GrandTheftFroot.Tests
                 }
 
                 // With all six computers down the shield stays down.
-                ShootUntil(game, () => game.Level.ReachedExit, 90);
+                game.ShootUntil(() => game.Level.ReachedExit, 90);
                 game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().LevelNumber == 45
                     && game.Screen<GameplayScreen>().IsActive, 30);
                 Assert.Equal(5, game.Screen<GameplayScreen>().PlayerWorld);

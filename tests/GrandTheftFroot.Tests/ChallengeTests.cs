@@ -22,30 +22,26 @@ namespace GrandTheftFroot.Tests
                 PlayerStatHolder.PlayerStatistics.PlayerWorld = 9;
                 PlayerStatHolder.PlayerStatistics.SaveStats();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<PlayGameMenuScreen>() != null && game.Screen<PlayGameMenuScreen>().IsActive);
+                game.UntilActive<PlayGameMenuScreen>();
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
+                game.UntilActive<MessageBoxScreen>();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<PlayerChallengeScreen>() != null && game.Screen<PlayerChallengeScreen>().IsActive, 60);
+                game.UntilActive<PlayerChallengeScreen>(60);
                 Assert.True(PlayerStatHolder.PlayerStatistics.ChallengeModeActive);
 
                 // "Bossed Around": the giant slug, fought with the set character's blaster.
                 game.Press(Keys.Down);
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().IsActive, 60);
+                game.UntilActive<GameplayScreen>(60);
                 Assert.Equal(52, game.Screen<GameplayScreen>().LevelNumber);
                 game.Walk(3);
                 game.Press(Keys.Right, 1);
-                game.Until(() =>
-                {
-                    game.Press(Keys.RightControl);
-                    return game.Level.ReachedExit;
-                }, 120);
+                game.ShootUntil(() => game.Level.ReachedExit, 120);
                 double taken = PlayerStatHolder.PlayerStatistics.TotalTimeTaken;
 
-                game.Until(() => game.Screen<PlayerChallengeScreen>() != null && game.Screen<PlayerChallengeScreen>().IsActive, 60);
+                game.UntilActive<PlayerChallengeScreen>(60);
                 game.Until(() => !PlayerStatHolder.SaveDevice.IsBusy);
                 string[] saved = File.ReadAllLines(Path.Combine(game.SaveFolder, "GrandTheftFroot", "ChallengeMode3"));
                 Assert.Equal(taken, double.Parse(saved[0], CultureInfo.InvariantCulture), 3);
@@ -63,7 +59,7 @@ namespace GrandTheftFroot.Tests
 
                 // Back to the main menu with the story player's saved stats, untouched by the challenge.
                 game.Press(Keys.Escape);
-                game.Until(() => game.Screen<MainMenuScreen>() != null && game.Screen<MainMenuScreen>().IsActive, 60);
+                game.UntilActive<MainMenuScreen>(60);
                 Assert.False(PlayerStatHolder.PlayerStatistics.ChallengeModeActive);
                 Assert.Equal(9, PlayerStatHolder.PlayerStatistics.PlayerWorld);
             }

@@ -22,7 +22,7 @@ namespace GrandTheftFroot.Tests
                 game.StartToMainMenu();
                 game.Press(Keys.Up);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().IsActive, 60);
+                game.UntilActive<GameplayScreen>(60);
                 Assert.True(game.Screen<GameplayScreen>().LevelEditorMode);
                 Assert.Equal(1000, game.Screen<GameplayScreen>().LevelNumber);
 
@@ -48,9 +48,9 @@ namespace GrandTheftFroot.Tests
                 game.Press(Keys.Escape);
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
+                game.UntilActive<MessageBoxScreen>();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive, 60);
+                game.UntilActive<PlayerMapScreen>(60);
             }
             File.Delete(saved);
         }

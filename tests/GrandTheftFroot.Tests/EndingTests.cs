@@ -22,7 +22,7 @@ namespace GrandTheftFroot.Tests
             PlayerStatHolder.PlayerStatistics.PlayerWorld = 45;
             PlayerStatHolder.PlayerStatistics.SecretUnlocks.AddRange(new[] { 3, 10, 13, 17, 22, 27, 32, 38, 42, 53 }.Take(secretFiles));
             LoadingScreen.Load(game.ScreenManager, true, PlayerIndex.One, new GameplayScreen(5, 45, false, false, false));
-            game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().IsActive, 60);
+            game.UntilActive<GameplayScreen>(60);
         }
 
         [Fact]
@@ -35,16 +35,16 @@ namespace GrandTheftFroot.Tests
                 game.Walk(17);
                 Assert.True(game.Level.ReachedExit);
 
-                game.Until(() => game.Screen<EndingMovieScreen>() != null && game.Screen<EndingMovieScreen>().IsActive, 60);
+                game.UntilActive<EndingMovieScreen>(60);
                 Assert.Equal(46, PlayerStatHolder.PlayerStatistics.PlayerWorld);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<FinalSecretScreen>() != null && game.Screen<FinalSecretScreen>().IsActive, 60);
+                game.UntilActive<FinalSecretScreen>(60);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<EndingSplashScreen>() != null && game.Screen<EndingSplashScreen>().IsActive, 60);
+                game.UntilActive<EndingSplashScreen>(60);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<RateGameScreen>() != null && game.Screen<RateGameScreen>().IsActive, 60);
+                game.UntilActive<RateGameScreen>(60);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<MainMenuScreen>() != null && game.Screen<MainMenuScreen>().IsActive, 60);
+                game.UntilActive<MainMenuScreen>(60);
             }
         }
 
@@ -56,10 +56,10 @@ namespace GrandTheftFroot.Tests
                 StartEscape(game, 9);
                 game.Seconds(12);
                 Assert.True(game.Level.Player.IsAlive);
-                game.Until(() => game.Screen<EndingMovieScreen>() != null && game.Screen<EndingMovieScreen>().IsActive, 5);
+                game.UntilActive<EndingMovieScreen>(5);
 
                 // The movie ends by itself.
-                game.Until(() => game.Screen<EndingSplashScreen>() != null && game.Screen<EndingSplashScreen>().IsActive, 60);
+                game.UntilActive<EndingSplashScreen>(60);
                 Assert.Equal(45, PlayerStatHolder.PlayerStatistics.PlayerWorld);
             }
         }

@@ -179,6 +179,14 @@ namespace GrandTheftFroot.Tests
         }
 
         /// <summary>
+        /// Runs frames until a screen of the given type is active, failing after the given game time.
+        /// </summary>
+        public void UntilActive<T>(double maxSeconds = 30) where T : GameScreen
+        {
+            Until(() => Screen<T>() != null && Screen<T>().IsActive, maxSeconds);
+        }
+
+        /// <summary>
         /// From launch through the splash screens, press start and sign-in to the main menu.
         /// </summary>
         public void StartToMainMenu()
@@ -273,6 +281,19 @@ namespace GrandTheftFroot.Tests
             }
             PressedKeys.Clear();
             Walk(column);
+        }
+
+        /// <summary>
+        /// Fires weak shots until the condition holds, the player staying alive.
+        /// </summary>
+        public void ShootUntil(Func<bool> condition, double maxSeconds)
+        {
+            Until(() =>
+            {
+                Press(Keys.RightControl);
+                Assert.True(Level.Player.IsAlive);
+                return condition();
+            }, maxSeconds);
         }
 
         public void Dispose()

@@ -15,21 +15,13 @@ namespace GrandTheftFroot.Tests
             return (int)screen.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
         }
 
-        static void OpenMap(GameDriver game)
-        {
-            PlayerStatHolder.PlayerStatistics.PlayerWorld = 8;
-            PlayerStatHolder.PlayerStatistics.HasVisitedShop = true;
-            StoryTests.StartStory(game);
-            game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive);
-        }
-
         [Fact]
         public void TheMapLeadsToTheUnlockedLevelsStatusAndDatabaseAndStopsTheTrialAtMountainPass()
         {
             using (GameDriver game = new GameDriver())
             {
                 game.StartToMainMenu();
-                OpenMap(game);
+                StoryTests.OpenMap(game, 8);
                 PlayerMapScreen map = game.Screen<PlayerMapScreen>();
                 Assert.Equal(3, Field(map, "worldPosition"));
                 game.Press(Keys.Right);
@@ -39,17 +31,17 @@ namespace GrandTheftFroot.Tests
                 game.Press(Keys.Right);
 
                 game.Press(Keys.S);
-                game.Until(() => game.Screen<PlayerStatusScreen>() != null && game.Screen<PlayerStatusScreen>().IsActive);
+                game.UntilActive<PlayerStatusScreen>();
                 game.Press(Keys.Escape);
                 game.Until(() => game.Screen<PlayerStatusScreen>() == null);
                 game.Press(Keys.X);
-                game.Until(() => game.Screen<PlayerDatabaseScreen>() != null && game.Screen<PlayerDatabaseScreen>().IsActive);
+                game.UntilActive<PlayerDatabaseScreen>();
                 game.Press(Keys.Escape);
                 game.Until(() => game.Screen<PlayerDatabaseScreen>() == null);
 
                 // Mountain Pass: levels 5 to 7 are played, 8 is next, the rest are locked.
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<PlayerLevelSelectScreen>() != null && game.Screen<PlayerLevelSelectScreen>().IsActive);
+                game.UntilActive<PlayerLevelSelectScreen>();
                 PlayerLevelSelectScreen levels = game.Screen<PlayerLevelSelectScreen>();
                 Assert.Equal(3, Field(levels, "levelPosition"));
                 game.Press(Keys.Right);
@@ -58,14 +50,14 @@ namespace GrandTheftFroot.Tests
                 Assert.Equal(2, Field(levels, "levelPosition"));
 
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().IsActive, 60);
+                game.UntilActive<GameplayScreen>(60);
                 GameplayScreen played = game.Screen<GameplayScreen>();
                 Assert.Equal(7, played.LevelNumber);
                 Assert.True(played.ReplayingWorld);
 
                 // The pause menu stops the level; Resume goes on with it.
                 game.Press(Keys.Escape);
-                game.Until(() => game.Screen<PauseMenuScreen>() != null && game.Screen<PauseMenuScreen>().IsActive);
+                game.UntilActive<PauseMenuScreen>();
                 Assert.False(played.IsActive);
                 game.Press(Keys.Enter);
                 game.Until(() => game.Screen<PauseMenuScreen>() == null && played.IsActive);
@@ -74,11 +66,11 @@ namespace GrandTheftFroot.Tests
                 game.Press(Keys.Escape);
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
+                game.UntilActive<MessageBoxScreen>();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive);
+                game.UntilActive<PlayerMapScreen>();
                 game.Press(Keys.Escape);
-                game.Until(() => game.Screen<MainMenuScreen>() != null && game.Screen<MainMenuScreen>().IsActive);
+                game.UntilActive<MainMenuScreen>();
             }
         }
 
@@ -90,10 +82,10 @@ namespace GrandTheftFroot.Tests
                 game.StartToMainMenu();
                 PlayerStats stats = PlayerStatHolder.PlayerStatistics;
                 stats.AddExperience(stats.ExperienceNeeded);
-                OpenMap(game);
+                StoryTests.OpenMap(game, 8);
 
                 game.Press(Keys.S);
-                game.Until(() => game.Screen<PlayerStatusScreen>() != null && game.Screen<PlayerStatusScreen>().IsActive);
+                game.UntilActive<PlayerStatusScreen>();
                 game.Press(Keys.Right);
                 game.Press(Keys.Down);
                 game.Press(Keys.Right);
@@ -107,9 +99,9 @@ namespace GrandTheftFroot.Tests
 
                 // X resets the points after a warning.
                 game.Press(Keys.S);
-                game.Until(() => game.Screen<PlayerStatusScreen>() != null && game.Screen<PlayerStatusScreen>().IsActive);
+                game.UntilActive<PlayerStatusScreen>();
                 game.Press(Keys.X);
-                game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
+                game.UntilActive<MessageBoxScreen>();
                 game.Press(Keys.Enter);
                 game.Until(() => game.Screen<MessageBoxScreen>() == null);
                 Assert.Equal(0, PlayerStatHolder.PlayerStatistics.HealthPoints);

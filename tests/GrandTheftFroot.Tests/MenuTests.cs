@@ -30,7 +30,7 @@ namespace GrandTheftFroot.Tests
                 game.Press(Keys.Down);
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<OptionsMenuScreen>() != null && game.Screen<OptionsMenuScreen>().IsActive);
+                game.UntilActive<OptionsMenuScreen>();
 
                 game.Press(Keys.Left);
                 game.Press(Keys.Down);
@@ -60,7 +60,7 @@ namespace GrandTheftFroot.Tests
                 game.Press(Keys.Down);
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<OptionsMenuScreen>() != null && game.Screen<OptionsMenuScreen>().IsActive);
+                game.UntilActive<OptionsMenuScreen>();
 
                 game.Press(Keys.Right);
                 Assert.Equal(10, PlayerStatHolder.SoundVolume);
@@ -86,7 +86,7 @@ namespace GrandTheftFroot.Tests
                 game.StartToMainMenu();
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<PlayerDatabaseScreen>() != null && game.Screen<PlayerDatabaseScreen>().IsActive);
+                game.UntilActive<PlayerDatabaseScreen>();
                 PlayerDatabaseScreen database = game.Screen<PlayerDatabaseScreen>();
 
                 // Creature 2 is unlocked, creature 3 is not: its file stays closed.
@@ -170,7 +170,7 @@ namespace GrandTheftFroot.Tests
                 game.StartToMainMenu();
                 PlayerStatHolder.ProfileSignedIn.SignOut();
                 Assert.Null(PlayerStatHolder.PlayerStatistics);
-                game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
+                game.UntilActive<MessageBoxScreen>();
 
                 game.Press(Keys.Enter);
                 game.Until(() => game.Screen<PressStartScreen>() != null);

@@ -20,7 +20,7 @@ namespace GrandTheftFroot.Tests
                 game.Press(Keys.Down);
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<OptionsMenuScreen>() != null && game.Screen<OptionsMenuScreen>().IsActive);
+                game.UntilActive<OptionsMenuScreen>();
                 game.Press(Keys.Left);
                 game.Press(Keys.Left);
                 game.Press(Keys.Escape);

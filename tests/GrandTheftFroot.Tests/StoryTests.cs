@@ -17,7 +17,7 @@ namespace GrandTheftFroot.Tests
         internal static void StartStory(GameDriver game)
         {
             game.Press(Keys.Enter);
-            game.Until(() => game.Screen<PlayGameMenuScreen>() != null && game.Screen<PlayGameMenuScreen>().IsActive);
+            game.UntilActive<PlayGameMenuScreen>();
             game.Press(Keys.Enter);
         }
 
@@ -28,11 +28,11 @@ namespace GrandTheftFroot.Tests
             {
                 game.StartToMainMenu();
                 StartStory(game);
-                game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
+                game.UntilActive<MessageBoxScreen>();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<IntroMovieScreen>() != null && game.Screen<IntroMovieScreen>().IsActive);
+                game.UntilActive<IntroMovieScreen>();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().IsActive, 60);
+                game.UntilActive<GameplayScreen>(60);
                 Assert.Equal(1, game.Screen<GameplayScreen>().LevelNumber);
                 Assert.Equal(1, game.Screen<GameplayScreen>().PlayerWorld);
 
@@ -40,14 +40,14 @@ namespace GrandTheftFroot.Tests
                 game.Press(Keys.Escape);
                 game.Press(Keys.Down);
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
+                game.UntilActive<MessageBoxScreen>();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive);
+                game.UntilActive<PlayerMapScreen>();
                 game.Press(Keys.Escape);
-                game.Until(() => game.Screen<MainMenuScreen>() != null && game.Screen<MainMenuScreen>().IsActive);
+                game.UntilActive<MainMenuScreen>();
 
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<PlayGameMenuScreen>() != null && game.Screen<PlayGameMenuScreen>().IsActive);
+                game.UntilActive<PlayGameMenuScreen>();
                 game.Press(Keys.Enter);
                 game.Until(() => game.Screen<PlayerMapScreen>() != null);
             }
@@ -60,11 +60,11 @@ namespace GrandTheftFroot.Tests
             {
                 game.StartToMainMenu();
                 StartStory(game);
-                game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
+                game.UntilActive<MessageBoxScreen>();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<IntroMovieScreen>() != null && game.Screen<IntroMovieScreen>().IsActive);
+                game.UntilActive<IntroMovieScreen>();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().IsActive, 60);
+                game.UntilActive<GameplayScreen>(60);
 
                 game.Walk(9);
                 game.Jump(1, 12);
@@ -90,18 +90,26 @@ namespace GrandTheftFroot.Tests
         }
 
         /// <summary>
-        /// From the main menu of a player whose next level is the given one: the map, the level select, the level.
+        /// From the main menu of a player who has been to the shop and whose next level is the given one: the map.
         /// </summary>
-        internal static void PlayNextLevel(GameDriver game, int playerWorld)
+        internal static void OpenMap(GameDriver game, int playerWorld)
         {
             PlayerStatHolder.PlayerStatistics.PlayerWorld = playerWorld;
             PlayerStatHolder.PlayerStatistics.HasVisitedShop = true;
             StartStory(game);
-            game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive);
+            game.UntilActive<PlayerMapScreen>();
+        }
+
+        /// <summary>
+        /// From the main menu of a player whose next level is the given one: the map, the level select, the level.
+        /// </summary>
+        internal static void PlayNextLevel(GameDriver game, int playerWorld)
+        {
+            OpenMap(game, playerWorld);
             game.Press(Keys.Enter);
-            game.Until(() => game.Screen<PlayerLevelSelectScreen>() != null && game.Screen<PlayerLevelSelectScreen>().IsActive);
+            game.UntilActive<PlayerLevelSelectScreen>();
             game.Press(Keys.Enter);
-            game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().IsActive, 60);
+            game.UntilActive<GameplayScreen>(60);
             Assert.Equal(playerWorld, game.Screen<GameplayScreen>().LevelNumber);
         }
 
@@ -120,7 +128,7 @@ namespace GrandTheftFroot.Tests
                 game.Walk(19);
                 game.Walk(33);
                 Assert.True(game.Level.ReachedExit);
-                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive, 60);
+                game.UntilActive<PlayerMapScreen>(60);
                 Assert.Equal(5, PlayerStatHolder.PlayerStatistics.PlayerWorld);
             }
         }
@@ -162,9 +170,9 @@ namespace GrandTheftFroot.Tests
 
                 // A player who has not been to the shop finds the map on it.
                 StartStory(game);
-                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive);
+                game.UntilActive<PlayerMapScreen>();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<GameplayScreen>() != null && game.Screen<GameplayScreen>().IsActive, 60);
+                game.UntilActive<GameplayScreen>(60);
                 Assert.Equal(0, game.Screen<GameplayScreen>().LevelNumber);
                 game.Press(Keys.Enter);
 
@@ -178,7 +186,7 @@ namespace GrandTheftFroot.Tests
                 Assert.Equal(10, game.Level.CoinsCollected);
 
                 game.Walk(21);
-                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive, 60);
+                game.UntilActive<PlayerMapScreen>(60);
                 Assert.True(stats.HasVisitedShop);
                 Assert.Equal(5, stats.PlayerWorld);
             }
@@ -199,19 +207,14 @@ namespace GrandTheftFroot.Tests
                 PlayNextLevel(game, 14);
                 game.Walk(3);
                 game.Press(Keys.Right, 1);
-                game.Until(() =>
-                {
-                    game.Press(Keys.RightControl);
-                    Assert.True(game.Level.Player.IsAlive);
-                    return game.Level.ReachedExit;
-                }, 300);
+                game.ShootUntil(() => game.Level.ReachedExit, 300);
 
                 // The slug's experience brings level-up points to spend first.
-                game.Until(() => game.Screen<PlayerStatusScreen>() != null && game.Screen<PlayerStatusScreen>().IsActive);
+                game.UntilActive<PlayerStatusScreen>();
                 game.Press(Keys.Escape);
-                game.Until(() => game.Screen<MessageBoxScreen>() != null && game.Screen<MessageBoxScreen>().IsActive);
+                game.UntilActive<MessageBoxScreen>();
                 game.Press(Keys.Enter);
-                game.Until(() => game.Screen<PlayerMapScreen>() != null && game.Screen<PlayerMapScreen>().IsActive, 60);
+                game.UntilActive<PlayerMapScreen>(60);
                 Assert.Equal(15, PlayerStatHolder.PlayerStatistics.PlayerWorld);
             }
         }
