@@ -284,7 +284,12 @@ namespace Platformer
 
             // Don't do anything if we are flashing
             if (FlashingTime > 0f)
+            {
+                FlashingTime = Math.Max(0.0f, FlashingTime - elapsed);
+                if (FlashingTime <= 0.0f)
+                    _shouldRemove = true;
                 return;
+            }
 
             // The enemy is smoking
             if (!_isAlive && _enemySmokesWhenDead)

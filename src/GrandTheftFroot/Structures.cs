@@ -24,7 +24,7 @@ namespace Platformer
 
             float distanceSquared = d.LengthSquared();
 
-            return ((distanceSquared > 0) && distanceSquared < (Radius * Radius));
+            return distanceSquared < (Radius * Radius);
         }
     }
 }

@@ -2119,6 +2119,7 @@ namespace Platformer
         {
             List<Coin> removableCoins = new List<Coin>();
 
+            totalCoinValue = 0;
             foreach (Coin coin in coins)
             {
                 coin.Update(gameTime);

@@ -97,7 +97,7 @@ namespace Platformer
             {
                 levelPosition = 0;
             }
-            else if (levelPosition > _totalLevels)
+            else if (levelPosition >= _totalLevels)
             {
                 levelPosition = 0;
             }

@@ -102,7 +102,7 @@ namespace Platformer
 
             Color transitionAlpha = new Color(1 - TransitionAlpha, 1 - TransitionAlpha, 1 - TransitionAlpha, 1- TransitionAlpha);
 
-            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 
             effectPost.Parameters["fTimer"].SetValue(m_Timer);
             effectPost.CurrentTechnique.Passes[0].Apply();

@@ -101,7 +101,7 @@ namespace Platformer
             if (sparkleType == SparkleTypeEnum.Smoke)
             {
                 fVelMin = 50;
-                fVelMin = 50;
+                fVelMax = 50;
             }
             float fV = (fVelMin + level.random.Next((int)fVelMin)) / 50;
             if (sparkleType == SparkleTypeEnum.FadingGlow)

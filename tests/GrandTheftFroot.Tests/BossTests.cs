@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Platformer;
@@ -51,6 +53,36 @@ namespace GrandTheftFroot.Tests
                 Assert.True(game.Level.Player.Health < PlayerStatHolder.PlayerStatistics.PlayerHealth);
                 game.UntilActive<PlayerMapScreen>(30);
                 Assert.Equal(level + 1, PlayerStatHolder.PlayerStatistics.PlayerWorld);
+            }
+        }
+
+        /// <summary>
+        /// A frame longer than the time left in the drone mech's fall still lands it on its ground.
+        /// </summary>
+        [Fact]
+        public void TheDroneMechLandsFromAJumpWhoseLastFrameIsLong()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                PlayerStatHolder.PlayerStatistics = new PlayerStats();
+                Level level = game.LoadLevel(LevelTests.LevelText("/!!\u00C0!!", "??????"));
+                DroneMech mech = (DroneMech)level.BossInterface;
+                Func<string, FieldInfo> field = name => typeof(DroneMech).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+
+                // The jump animation is over and the mech takes off.
+                field("_jumpingInProgress").SetValue(mech, true);
+                game.PlayLevel(level, 1);
+                Assert.True(mech.Position.Y < mech.groundPosition);
+                for (int i = 0; !(bool)field("_fallingDown").GetValue(mech) || (float)field("JumpTime").GetValue(mech) > 0.06f; i++)
+                {
+                    Assert.True(i < 60);
+                    game.PlayLevel(level, 1);
+                }
+
+                level.Update(new GameTime(TimeSpan.FromSeconds(100), TimeSpan.FromSeconds(0.1)));
+                game.PlayLevel(level, 5);
+                Assert.Equal(mech.groundPosition, mech.Position.Y);
+                Assert.False((bool)field("_jumpingInProgress").GetValue(mech));
             }
         }
 

@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Platformer;
 using Xunit;
@@ -10,7 +14,7 @@ namespace GrandTheftFroot.Tests
         /// <summary>
         /// A level file: the main tiles, then blank background and foreground sections of the same size.
         /// </summary>
-        static string LevelText(params string[] rows)
+        internal static string LevelText(params string[] rows)
         {
             string background = "", foreground = "";
             foreach (string row in rows)
@@ -78,6 +82,35 @@ namespace GrandTheftFroot.Tests
             }
         }
     
+        [Fact]
+        public void AnEnemyShotDeadDiesFlashesAndIsRemoved()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                PlayerStatHolder.PlayerStatistics = new PlayerStats();
+                PlayerStatHolder.PlayerStatistics.BlasterType = PlayerStats.BlasterTypeEnum.Basic;
+                PlayerStatHolder.ControllingPlayerHolder = PlayerIndex.One;
+                Level level = game.LoadLevel(LevelText("/!!!!!'!\"", "?????????"));
+                List<Enemy> enemies = (List<Enemy>)typeof(Level).GetField("enemies", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(level);
+                Enemy enemy = enemies.Single();
+
+                for (int i = 0; i < 100 && enemy.IsAlive; i++)
+                {
+                    game.Hold(Keys.RightControl);
+                    game.PlayLevel(level, 2);
+                    game.Release(Keys.RightControl);
+                    game.PlayLevel(level, 4);
+                }
+                Assert.False(enemy.IsAlive);
+
+                // Two seconds dying and two flashing, and it is gone.
+                game.PlayLevel(level, 3 * 30);
+                Assert.Contains(enemy, enemies);
+                game.PlayLevel(level, 2 * 30);
+                Assert.Empty(enemies);
+            }
+        }
+
         [Fact]
         public void TheEscapeLevelKillsThePlayerWhenItsTimerRunsOut()
         {

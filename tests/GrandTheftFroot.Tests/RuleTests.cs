@@ -36,6 +36,16 @@ namespace GrandTheftFroot.Tests
         }
 
         [Fact]
+        public void APickUpsCircleMeetsARectangleThatHoldsItsCentreOrLiesWithinItsRadius()
+        {
+            Rectangle player = new Rectangle(0, 0, 40, 60);
+            Assert.True(new Circle(new Vector2(20, 30), 13).Intersects(player));
+            Assert.True(new Circle(new Vector2(20, 60), 13).Intersects(player));
+            Assert.True(new Circle(new Vector2(50, 30), 13).Intersects(player));
+            Assert.False(new Circle(new Vector2(60, 30), 13).Intersects(player));
+        }
+
+        [Fact]
         public void BreakTextIntoLinesWrapsWordsKeepsBreaksAndLimitsLines()
         {
             Assert.Equal("Please note, you can keep replaying\nto get as far",

@@ -63,7 +63,7 @@ namespace Platformer
         {
             ContentManager content = ScreenManager.Game.Content;
 
-            Vector2 textSize = ScreenManager.MessageFont.MeasureString("Thank you for playing Grand Theft Froot!!\nWe hope you enjoyed your time with it.\n\nPlease help a Slug out and rate the game!");
+            Vector2 textSize = ScreenManager.MessageFont.MeasureString("Thank you for playing Grand Theft Froot!!\nPlease help a Slug out and rate the game!");
 
             // Position of interest
             float x = ScreenManager.GraphicsDevice.Viewport.Width / 2;

@@ -503,7 +503,7 @@ namespace Platformer
 
                 if (_fallingDown)
                 {
-                    JumpTime -= (float)gameTime.ElapsedGameTime.TotalSeconds;
+                    JumpTime = Math.Max(0.0f, JumpTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
                     velocity.Y = -JumpLaunchVelocity * (1.0f - (float)Math.Pow(JumpTime / MaxJumpTime, JumpControlPower));
                     velocity.Y *= elapsed;
                 }

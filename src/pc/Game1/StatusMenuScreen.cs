@@ -159,7 +159,7 @@ namespace Platformer
             {
                 Vector2 tempPosition = new Vector2(351 + i * 15, 87);
 
-                if (i + 1 < this.TempHealth)
+                if (i + 1 < this.TempHealth || (i + 1 == this.TempHealth && this.PositionSelected != 1))
                     batch.Draw(this.filledBlock, tempPosition, Color.White);
                 else if (i + 1 == this.TempHealth && this.PositionSelected == 1)
                     batch.Draw(this.selectedBlock, tempPosition, Color.White);
@@ -171,7 +171,7 @@ namespace Platformer
             for (int i = 0; i < 26; i++)
             {
                 Vector2 tempPosition = new Vector2(351 + i * 15, 160);
-                if (i + 1 < this.TempWeapon)
+                if (i + 1 < this.TempWeapon || (i + 1 == this.TempWeapon && this.PositionSelected != 2))
                     batch.Draw(this.filledBlock, tempPosition, Color.White);
                 else if (i + 1 == this.TempWeapon && this.PositionSelected == 2)
                     batch.Draw(this.selectedBlock, tempPosition, Color.White);
@@ -183,7 +183,7 @@ namespace Platformer
             for (int i = 0; i < 26; i++)
             {
                 Vector2 tempPosition = new Vector2(351 + i * 15, 234);
-                if (i + 1 < this.TempMana)
+                if (i + 1 < this.TempMana || (i + 1 == this.TempMana && this.PositionSelected != 3))
                     batch.Draw(this.filledBlock, tempPosition, Color.White);
                 else if (i + 1 == this.TempMana && this.PositionSelected == 3)
                     batch.Draw(this.selectedBlock, tempPosition, Color.White);
@@ -195,7 +195,7 @@ namespace Platformer
             for (int i = 0; i < 26; i++)
             {
                 Vector2 tempPosition = new Vector2(351 + i * 15, 309);
-                if (i + 1 < this.TempAgility)
+                if (i + 1 < this.TempAgility || (i + 1 == this.TempAgility && this.PositionSelected != 4))
                     batch.Draw(this.filledBlock, tempPosition, Color.White);
                 else if (i + 1 == this.TempAgility && this.PositionSelected == 4)
                     batch.Draw(this.selectedBlock, tempPosition, Color.White);

@@ -106,7 +106,7 @@ namespace Platformer
         /// <summary>
         /// The number of tips
         /// </summary>
-        const int MaxTips = 31;
+        const int MaxTips = 32;
         #endregion
 
         #region Threading
