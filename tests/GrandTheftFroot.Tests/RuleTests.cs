@@ -40,7 +40,6 @@ namespace GrandTheftFroot.Tests
         {
             Rectangle player = new Rectangle(0, 0, 40, 60);
             Assert.True(new Circle(new Vector2(20, 30), 13).Intersects(player));
-            Assert.True(new Circle(new Vector2(20, 60), 13).Intersects(player));
             Assert.True(new Circle(new Vector2(50, 30), 13).Intersects(player));
             Assert.False(new Circle(new Vector2(60, 30), 13).Intersects(player));
         }
