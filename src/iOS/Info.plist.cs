@@ -371,7 +371,7 @@ namespace Platformer
 					_shotsFired++;
 
 					// cooldown
-					if (_shotsFired > _maxShotsFired)
+					if (_shotsFired >= _maxShotsFired)
 					{
 						_shootingWaitTime = ShootingDelayTime; // reset the cooldown
 						_shotsFired = 0;

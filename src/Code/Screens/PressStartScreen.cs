@@ -275,6 +275,7 @@ namespace Platformer
             if (player != null && !player.IsDisposed)
             {
                 player.Stop();
+                player.Dispose();
                 player = null;
             }
 

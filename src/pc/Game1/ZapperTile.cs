@@ -170,7 +170,7 @@ namespace Platformer
                         spriteColor = Color.Red;
                 }
 
-                sprite.Draw(gameTime, spriteBatch, Position, SpriteEffects.None);
+                sprite.Draw(gameTime, spriteBatch, Position, SpriteEffects.None, spriteColor);
             }
         }
 
