@@ -941,7 +941,7 @@ namespace Platformer
                             }
 
 
-                            int levelsPlayed = this.LevelNumber - 4 - ((PlayerWorld - 2) * 10);
+                            int levelsPlayed = this.LevelNumber - 4 - ((PlayerWorld - 2) * numberOfLevels);
 
                             if (PlayerWorld == 0)
                             {
@@ -1234,8 +1234,8 @@ namespace Platformer
                 }
 
                 // to increase the size of the image, need to scale it by the above factor too
-                float scaledWidth = ((float)speechBubbleTexture.Width * (scale - 1f)) / 2;
-                float scaledHeight = ((float)speechBubbleTexture.Height * (scale - 1f)) / 2;
+                float scaledWidth = (speechBubbleTexture.Width * (scale - 1f)) / 2;
+                float scaledHeight = (speechBubbleTexture.Height * (scale - 1f)) / 2;
 
 
                 Vector2 tutorialBubblePosition = new Vector2(tutorialX - scaledWidth, tutorialY - scaledHeight);
@@ -1274,8 +1274,8 @@ namespace Platformer
                 }
 
                 // to increase the size of the image, need to scale it by the above factor too
-                float scaledWidth = ((float)secretFileTexture.Width * (scale - 1f)) / 2;
-                float scaledHeight = ((float)secretFileTexture.Height * (scale - 1f)) / 2;
+                float scaledWidth = (secretFileTexture.Width * (scale - 1f)) / 2;
+                float scaledHeight = (secretFileTexture.Height * (scale - 1f)) / 2;
 
 
                 Vector2 secretFilePosition = new Vector2(secretFileX - scaledWidth, secretFileY - scaledHeight);
@@ -1311,7 +1311,7 @@ namespace Platformer
             pos.X += 1;
             pos.Y += 1;
 
-            float percentage = (fAmount / (float)fTotal);
+            float percentage = (fAmount / fTotal);
             float width = percentage * rect.Width;
 
             rect.Width = (int)width;
@@ -1394,19 +1394,19 @@ namespace Platformer
             #region Draw Inventory
             batch.Draw(statusItemsOverlay, screenItems, Color.White);
             batch.Draw(coinTexture, screenItems + new Vector2(10, 2), Color.White);
-            Vector2 fruitPos = screenItems + new Vector2(coinTexture.Width + 10, coinTexture.Height / 2);
-            int fruitAmt = this.level.CoinsCollected;
-            string fruitNumber = string.Format(" {0}", fruitAmt.ToString("D4"));
-            Fonts.DrawShadowedString(batch, hudFont, fruitNumber, fruitPos, Color.Yellow, 1);
+            Vector2 coinPos = screenItems + new Vector2(coinTexture.Width + 10, coinTexture.Height / 2);
+            int coinAmount = this.level.CoinsCollected;
+            string coinNumber = string.Format(" {0}", coinAmount.ToString("D4"));
+            Fonts.DrawShadowedString(batch, hudFont, coinNumber, coinPos, Color.Yellow, 1);
 
             batch.Draw(fruitTexture, screenItems + new Vector2(10, 35), Color.White);
-            Vector2 hpPotionPos = screenItems + new Vector2(fruitTexture.Width + 10, 33 + fruitTexture.Height / 2);
-            string hpPotionNumber = string.Format(" {0} / {1}",
+            Vector2 fruitPos = screenItems + new Vector2(fruitTexture.Width + 10, 33 + fruitTexture.Height / 2);
+            string fruitNumber = string.Format(" {0} / {1}",
                 level.FruitCollected,
                 level.TotalFruit);
             Color textCol = level.FruitCollected == level.TotalFruit ?
                 Color.LightGreen : Color.Red;
-            Fonts.DrawShadowedString(batch, hudFont, hpPotionNumber, hpPotionPos, textCol, 1);
+            Fonts.DrawShadowedString(batch, hudFont, fruitNumber, fruitPos, textCol, 1);
 
             batch.Draw(hackCardTexture, screenItems + new Vector2(10, 65), Color.White);
             Vector2 hackCardPos = screenItems + new Vector2(hackCardTexture.Width + 13, 62 + hackCardTexture.Height / 2);
@@ -1416,16 +1416,15 @@ namespace Platformer
 
 
             batch.Draw(healthpotionTexture, screenItems + new Vector2(10, 100), Color.White);
-            Vector2 guardHpPotionPos = screenItems + new Vector2(healthpotionTexture.Width + 10, 93 + healthpotionTexture.Height / 2);
-            string guardHpPotionNumber = string.Format(" {0}",
+            Vector2 healthPackPos = screenItems + new Vector2(healthpotionTexture.Width + 10, 93 + healthpotionTexture.Height / 2);
+            string healthPackNumber = string.Format(" {0}",
                 this.level.PlayersHPPacks.ToString("D2"));
-            Fonts.DrawShadowedString(batch, hudFont, guardHpPotionNumber, guardHpPotionPos, Color.White, 1);
+            Fonts.DrawShadowedString(batch, hudFont, healthPackNumber, healthPackPos, Color.White, 1);
 
             #endregion
 
             #region Player Status screen and Health/PowerBars
 
-            Vector2 statusSize = new Vector2(statusOverlay.Width, statusOverlay.Height);
             // attach the 'back' status image to the far left edge of the screen, 
             batch.Draw(statusOverlay, screen, Color.White);
 
@@ -1434,22 +1433,22 @@ namespace Platformer
             screen.X += 20;
             screen.Y += 10;
 
-            Vector2 exitPosition = screen;
-            exitPosition.X += 30;
+            Vector2 healthBarPosition = screen;
+            healthBarPosition.X += 30;
             // draw in the health bar behind the player's head
             DrawPercentageBar(batch, this.playerHealthBarRed,
-            this.playerHealthBar, exitPosition, level.Player.Health,
+            this.playerHealthBar, healthBarPosition, level.Player.Health,
             PlayerStatHolder.PlayerStatistics.PlayerHealth);
 
-            Vector2 XPPosition = screen;
-            XPPosition.X += 30;
-            XPPosition.Y += 30;
+            Vector2 energyBarPosition = screen;
+            energyBarPosition.X += 30;
+            energyBarPosition.Y += 30;
 
             // blaster battery power
             if (PlayerStatHolder.PlayerStatistics.BlasterType != PlayerStats.BlasterTypeEnum.Basic)
             {
                 DrawPercentageBar(batch, this.playerEnergyBarEmpty,
-                    this.playerEnergyBar, XPPosition,
+                    this.playerEnergyBar, energyBarPosition,
                     level.Player.WeaponEnergyLevel,
                     level.Player.WeaponEnergyMaxLevel);
             }
@@ -1467,8 +1466,8 @@ namespace Platformer
 
             if(level.LevelIndex == 45)
             {
-                int fRound = (int)Math.Round(level.FinalEscapeTime);
-                Color finalCol = fRound % 2 == 0 ? Color.Yellow : Color.Red;
+                int roundedTime = (int)Math.Round(level.FinalEscapeTime);
+                Color finalCol = roundedTime % 2 == 0 ? Color.Yellow : Color.Red;
                 var finalFont = ScreenManager.Font;
                 string sFinalText = string.Format("{0} SECONDS LEFT UNTIL COLLAPSE", (int)Math.Round(level.FinalEscapeTime));
                 Vector2 vFinalSize = finalFont.MeasureString(sFinalText);

@@ -239,7 +239,7 @@ namespace Platformer
 
             energyRechargeRate = AccelerometerScale + stats.ManaPoints * 0.1f;
             WeaponEnergyLevel = WeaponEnergyMaxLevel;
-            energyRechargeMaxTime =0.3f - (float) (stats.ManaPoints / 90f);
+            energyRechargeMaxTime =0.3f - (stats.ManaPoints / 90f);
 
 
 			
@@ -548,8 +548,8 @@ namespace Platformer
                             ypos -= 1f;
                         }
 
-                        int yMult = (int)ypos / 32;
-                        position.Y = yMult * 32;
+                        int yMult = (int)ypos / PositionValues.TileHeight;
+                        position.Y = yMult * PositionValues.TileHeight;
                         bOnTopLadder = true;
                         isClimbing = false;
                         isOnLadder = false;
@@ -596,7 +596,7 @@ namespace Platformer
                         //player on the ladder top 
                         //so transport the player one tile down the ladder to continue
                         //the climb downward.
-                        position.Y += 32;
+                        position.Y += PositionValues.TileHeight;
                         bOnTopLadder = true;
                     }
                     else
@@ -886,8 +886,8 @@ namespace Platformer
                     if (jumpTime == 0.0f)
                     {
                         int value = level.random.Next(25);
-                        float val = (float)((value - 7) / 100f);
-                        SoundHelper.PlaySound(jumpSound, 0.25f, val);
+                        float pitch = (value - 7) / 100f;
+                        SoundHelper.PlaySound(jumpSound, 0.25f, pitch);
                     }
                     
                     jumpTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
@@ -996,10 +996,10 @@ namespace Platformer
             {
                 if (mtile.PlayerIsOn) { mtile.PlayerIsOn = false; }
 				
-                bool bSecondTest = BoundingRectangle.Bottom == mtile.BoundingRectangle.Top + 1
+                bool bOnTop = BoundingRectangle.Bottom == mtile.BoundingRectangle.Top + 1
                     || BoundingRectangle.Bottom == mtile.BoundingRectangle.Top;
 
-                if (!bSecondTest)
+                if (!bOnTop)
                 {
                     if ((BoundingRectangle.Left + 7 >= (mtile.BoundingRectangle.Left - (BoundingRectangle.Width / 2))
                          && BoundingRectangle.Right - 7 <= (mtile.BoundingRectangle.Right + (BoundingRectangle.Width / 2)))
@@ -1149,8 +1149,8 @@ namespace Platformer
 
                         if (bOnMovingTile)
                         {
-                            TileCollision tcBothDown = this.Level.GetCollision(leftTile, bottomTile);
-                            if (tcBothDown == TileCollision.ForceFieldEnergy)
+                            TileCollision tcBottomLeft = this.Level.GetCollision(leftTile, bottomTile);
+                            if (tcBottomLeft == TileCollision.ForceFieldEnergy)
                             {
                                 dir = FaceDirection.Right;
                             }
@@ -1482,7 +1482,7 @@ namespace Platformer
             {
                 this.Level.PlayersHPPacks -= 1;
 
-                this.Health += (int)Math.Ceiling((float)(this.MaxHealth / 1.7f));
+                this.Health += (int)Math.Ceiling(this.MaxHealth / 1.7f);
 
                 bUsedHealthpack = true;
             }
