@@ -505,8 +505,7 @@ namespace Platformer
                     string name = tileGrid[i, j].TextureName;
                     if (!String.IsNullOrEmpty(name))
                     {
-                        Tile tile;
-                        tile = tileGrid[i, j];
+                        Tile tile = tileGrid[i, j];
                         
                         if (j > 0)
                         {
@@ -1651,10 +1650,9 @@ namespace Platformer
 
             // Play animation
             string[] anims = { "Bubble", "BubbleBig" };
-            Texture2D temp = content.Load<Texture2D>("Tiles/Glows/RisingGlow");
-            TileGlowInfo gI = new TileGlowInfo(temp, Color.LightGreen);
+            TileGlowInfo glowInfo = new TileGlowInfo(content.Load<Texture2D>("Tiles/Glows/RisingGlow"), Color.LightGreen);
 
-            AnimatedTile animatedTile = new AnimatedTile(this, anims, Color.Yellow, gI, tile, pos);
+            AnimatedTile animatedTile = new AnimatedTile(this, anims, Color.Yellow, glowInfo, tile, pos);
             foregroundTiles.Add(animatedTile);
 
             return new Tile(null, TileCollision.Acid);
@@ -1683,11 +1681,10 @@ namespace Platformer
 
             // Play animation
             string[] anims = { "Flame", "Bubble", "FlameBig", "BubbleBig" };
-            Texture2D temp = content.Load<Texture2D>("Tiles/Glows/RisingGlow");
-            TileGlowInfo gI = new TileGlowInfo(temp, 
+            TileGlowInfo glowInfo = new TileGlowInfo(content.Load<Texture2D>("Tiles/Glows/RisingGlow"), 
                 Color.Lerp(Color.Red, Color.Black, 0.4f));
 
-            AnimatedTile animatedTile = new AnimatedTile(this, anims, Color.DarkOrange, gI, tile, pos);
+            AnimatedTile animatedTile = new AnimatedTile(this, anims, Color.DarkOrange, glowInfo, tile, pos);
             foregroundTiles.Add(animatedTile);
 
             return new Tile(null, TileCollision.Lava);
@@ -1753,10 +1750,9 @@ namespace Platformer
 
             // Play animation
             string[] anims = { "Bubble", "BubbleBig" };
-            Texture2D temp = content.Load<Texture2D>("Tiles/Glows/RisingGlow");
-            TileGlowInfo gI = new TileGlowInfo(temp, Color.Violet);
+            TileGlowInfo glowInfo = new TileGlowInfo(content.Load<Texture2D>("Tiles/Glows/RisingGlow"), Color.Violet);
 
-            AnimatedTile animatedTile = new AnimatedTile(this, anims, Color.Violet, gI, tile, pos);
+            AnimatedTile animatedTile = new AnimatedTile(this, anims, Color.Violet, glowInfo, tile, pos);
             foregroundTiles.Add(animatedTile);
 
             return new Tile(null, TileCollision.ToxicGoo);
@@ -1806,10 +1802,10 @@ namespace Platformer
             return LoadTile(exitTexture, TileCollision.Passable);
         }
 
-        private Tile LoadEnemyTile(int x, int y, string spriteSet, int health, int melee, int projectile, int exp, EnemyProjectileType speed, byte enemyType)
+        private Tile LoadEnemyTile(int x, int y, string spriteSet, int health, int melee, int projectile, int exp, EnemyProjectileType projectileType, byte enemyType)
         {
             Vector2 position = RectangleExtensions.GetBottomCenter(GetBounds(x, y));
-            enemies.Add(new Enemy(this, position, spriteSet, health, melee, projectile, exp, speed, enemyType));
+            enemies.Add(new Enemy(this, position, spriteSet, health, melee, projectile, exp, projectileType, enemyType));
             return new Tile(null, TileCollision.Passable);
         }
 
@@ -1866,21 +1862,21 @@ namespace Platformer
         {
             Point center = GetBounds(x, y).Center;
             secretFile = new SecretFile(this, new Vector2(center.X, center.Y));
-            return new Tile(null, TileCollision.Passable); ;
+            return new Tile(null, TileCollision.Passable);
         }
 
         private Tile LoadMovableTile(int x, int y, TileCollision collision, FaceDirection direction)
         {
             Point center = GetBounds(x, y).Center;
             movableTiles.Add(new MovableTile(this, new Vector2(center.X, center.Y), collision, direction));
-            return new Tile(null, TileCollision.Passable);;
+            return new Tile(null, TileCollision.Passable);
         }
 
         private Tile LoadFloatingTile(int x, int y, bool lavaTile)
         {
             Point center = GetBounds(x, y).Center;
             floatingTiles.Add(new FloatingTile(this, lavaTile, new Vector2(center.X, center.Y)));
-            return new Tile(null, TileCollision.Passable); ;
+            return new Tile(null, TileCollision.Passable);
         }
 
         private Tile LoadComputerTile(int x, int y)
@@ -2203,8 +2199,7 @@ namespace Platformer
 
                         PlayerStatHolder.PlayerStatistics.HasCollectedSecret += 1;
                         
-                        string temp = PlayerStatHolder.PlayerStatistics.HasCollectedSecret.ToString();
-                        playerBubbleMessage = "Overlays/Messages/Player_Speech_Secret" + temp;
+                        playerBubbleMessage = "Overlays/Messages/Player_Speech_Secret" + PlayerStatHolder.PlayerStatistics.HasCollectedSecret.ToString();
                         playerBubbleWaitTime = 0.5f;
                         playerBubbleWaitForMessage = true;
                     }
@@ -2252,8 +2247,8 @@ namespace Platformer
                     removableHackBoards.Add(hackBoard);
             }
 
-            foreach (HackBoard fruit in removableHackBoards)
-                hackboards.Remove(fruit);
+            foreach (HackBoard hackBoard in removableHackBoards)
+                hackboards.Remove(hackBoard);
         }
 
         private void UpdateFruits(GameTime gameTime)
@@ -2410,13 +2405,13 @@ namespace Platformer
                     {
                         #region Cannon Detection
 
-                        foreach (Cannon canny in cannonTiles)
+                        foreach (Cannon cannon in cannonTiles)
                         {
-                            Rectangle cannyRect = canny.BoundingRectangle;
-                            if (cannyRect.Intersects(proj.BoundingRectangle))
+                            Rectangle cannonRect = cannon.BoundingRectangle;
+                            if (cannonRect.Intersects(proj.BoundingRectangle))
                             {
                                 proj.Destroy();
-                                canny.Zap();
+                                cannon.Zap();
                             }
                         }
 
@@ -2633,7 +2628,7 @@ namespace Platformer
             // Parallax background
             spriteBatch.Begin();
 
-            for (int i = 0; i <= 2; ++i)
+            for (int i = 0; i <= EntityLayer; ++i)
                 layers[i].Draw(spriteBatch, cameraPositionXAxis, cameraPositionYAxis);
             
             spriteBatch.End();
@@ -2905,10 +2900,10 @@ namespace Platformer
         {
             // Calculate the visible range of tiles.
             // X-AXIS
-            int left = (int)Math.Floor((float)cameraPositionXAxis / Tile.Width);
+            int left = (int)Math.Floor(cameraPositionXAxis / Tile.Width);
             int right = left + spriteBatch.GraphicsDevice.Viewport.Width / Tile.Width + 20;
             // Y-AXIS
-            int lowerRange = (int)Math.Floor((float)cameraPositionYAxis / Tile.Height);
+            int lowerRange = (int)Math.Floor(cameraPositionYAxis / Tile.Height);
             int upperRange = lowerRange + spriteBatch.GraphicsDevice.Viewport.Height / Tile.Height + 16;
 
             // Take care of upper and right bounds of the level.
@@ -3319,9 +3314,9 @@ namespace Platformer
         // Method for creating text
         public void CreateXPText(Vector2 position, int xpgained)
         {
-            string damageText = String.Format("+{0} XP", xpgained);
+            string xpText = String.Format("+{0} XP", xpgained);
             position.Y -= 60;
-            ScrollingText text = new ScrollingText(damageText, position,
+            ScrollingText text = new ScrollingText(xpText, position,
                 40f, 2.5f, Color.Yellow);
             scrollingTexts.Add(text);
         }
@@ -3336,9 +3331,9 @@ namespace Platformer
                 PlayerStatHolder.PlayerStatistics.HasLevelledUp = true;
             }
 
-            string damageText = "Level Up!";
+            string levelText = "Level Up!";
             position.Y -= 60;
-            ScrollingText text = new ScrollingText(damageText, position,
+            ScrollingText text = new ScrollingText(levelText, position,
                 40f, 2.5f, Color.White);
             scrollingTexts.Add(text);
         }
