@@ -117,9 +117,9 @@ namespace Platformer
                 int left = (int)Math.Round(Position.X - sprite.Origin.X) + localBounds.X + 60;
                 int top = (int)Math.Round(Position.Y - sprite.Origin.Y) + localBounds.Y + 15;
 
-                int ewidth = localBounds.Width - 90;
+                int width = localBounds.Width - 90;
 
-                return new Rectangle(left, top, ewidth, localBounds.Height - 15);
+                return new Rectangle(left, top, width, localBounds.Height - 15);
             }
         }
 
@@ -198,13 +198,13 @@ namespace Platformer
 
         public void LoadContent(string spriteSet)
         {
-            string sound = "Sounds/" + spriteSet + "/";
+            string soundPath = "Sounds/" + spriteSet + "/";
 
-            shieldActiveSound = Level.Content.Load<SoundEffect>(sound + "ShieldActive");
-            shieldErrorSound = Level.Content.Load<SoundEffect>(sound + "ShieldBroken");
-            mechBrokenSound = Level.Content.Load<SoundEffect>(sound + "BreakDown");
-            mechExplodeSound = Level.Content.Load<SoundEffect>(sound + "MechExplode");
-            shotSound = Level.Content.Load<SoundEffect>(sound + "ZapperBall");
+            shieldActiveSound = Level.Content.Load<SoundEffect>(soundPath + "ShieldActive");
+            shieldErrorSound = Level.Content.Load<SoundEffect>(soundPath + "ShieldBroken");
+            mechBrokenSound = Level.Content.Load<SoundEffect>(soundPath + "BreakDown");
+            mechExplodeSound = Level.Content.Load<SoundEffect>(soundPath + "MechExplode");
+            shotSound = Level.Content.Load<SoundEffect>(soundPath + "ZapperBall");
 
             spriteSet = "Sprites/" + spriteSet + "/";
 
@@ -248,9 +248,9 @@ namespace Platformer
             _btakingDamage = true;
             _healthAmount -= nHealthAmount;
             DamageTime = MaxDamageWaitTime;
-            Vector2 position = this.position;
-            position.Y -= 100;
-            level.CreateDamageText(position, nHealthAmount, false);
+            Vector2 displayPos = this.position;
+            displayPos.Y -= 100;
+            level.CreateDamageText(displayPos, nHealthAmount, false);
 
             if (_healthAmount <= 0)
             {
@@ -360,8 +360,8 @@ namespace Platformer
             // Calculate tile position based on the side we are walking towards.
             float posX = Position.X + localBounds.Width / 2 *
                 (int)direction;
-            int tileX = (int)Math.Floor((float)posX / Tile.Width) - (int)direction;
-            int tileY = (int)Math.Floor((float)Position.Y / Tile.Height);
+            int tileX = (int)Math.Floor(posX / Tile.Width) - (int)direction;
+            int tileY = (int)Math.Floor(Position.Y / Tile.Height);
 
             velocity.X = 0;
 
@@ -422,14 +422,14 @@ namespace Platformer
             }
             #endregion
 
-            int tmpMaxShots = _maxShotsFired;
+            int maxShots = _maxShotsFired;
 
             if (GetHealth() < 0.34f)
-                tmpMaxShots = _maxShotsFired * 2;
+                maxShots = _maxShotsFired * 2;
 
             if ((_damageCounter < _damageNeeded) && waitTime <= 0.0f && !shieldActivated)
             {
-                if (_shotsFired > tmpMaxShots)
+                if (_shotsFired > maxShots)
                 {
                     _shootingWaitTime = Math.Max(0f, _shootingWaitTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
                     if (_shootingWaitTime <= 0.0f)
@@ -446,7 +446,7 @@ namespace Platformer
                         _shotsFired++;
 
 
-                        if (_shotsFired > tmpMaxShots)
+                        if (_shotsFired > maxShots)
                         {
                             _shootingWaitTime = ShootingDelayTime;
                             _shotsFired = 0;
@@ -454,9 +454,9 @@ namespace Platformer
                         else
                             _shootingWaitTime = ShootingCooldownTime;
 
-                        if ((_shotsFired == 1 && GetHealth() > 0.33))
+                        if (_shotsFired == 1 && GetHealth() > 0.33)
                             shotTargetPosition = Level.Player.Position - new Vector2(0, 30);
-                        else if ((GetHealth() < 0.34))
+                        else if (GetHealth() < 0.34)
                             shotTargetPosition = Level.Player.Position - new Vector2(0, 30);
 
                         Vector2 shotorigin = position;
@@ -487,8 +487,6 @@ namespace Platformer
                 }
                 else
                 {
-                    float MoveSpeed = this.MoveSpeed;
-
                     // Move in the current direction.
                     velocity.X = (int)direction * MoveSpeed * elapsed;
                 }
@@ -496,10 +494,10 @@ namespace Platformer
 
             if (this._jumpingInProgress)
             {
-                float MoveSpeed = this.MoveSpeed * 0.8f;
+                float jumpMoveSpeed = this.MoveSpeed * 0.8f;
 
                 // Move in the current direction.
-                velocity.X = (int)direction * MoveSpeed * elapsed;
+                velocity.X = (int)direction * jumpMoveSpeed * elapsed;
 
                 if (_fallingDown)
                 {

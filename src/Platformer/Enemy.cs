@@ -195,10 +195,10 @@ namespace Platformer
         public void LoadContent(string spriteSet)
         {
             // Load sounds.
-            string _dir = "Sounds/" + spriteSet + "/";
-            killedSound = Level.Content.Load<SoundEffect>(_dir + "Killed");
-            shotSound = Level.Content.Load<SoundEffect>(_dir + "Shot");
-            spottedSound = Level.Content.Load<SoundEffect>(_dir + "Spotted");
+            string soundPath = "Sounds/" + spriteSet + "/";
+            killedSound = Level.Content.Load<SoundEffect>(soundPath + "Killed");
+            shotSound = Level.Content.Load<SoundEffect>(soundPath + "Shot");
+            spottedSound = Level.Content.Load<SoundEffect>(soundPath + "Spotted");
 
             spriteSet = "Sprites/" + spriteSet + "/";
 
@@ -324,20 +324,20 @@ namespace Platformer
             // Check for enemy spotting the player
             if (SpotlightRectangle.Intersects(Level.Player.BoundingRectangle) && Level.Player.IsAlive)
             {
-                int lightLengthStart = (Level.Player.BoundingRectangle.Left + Level.Player.BoundingRectangle.Right) / 2 / Tile.Width;
+                int playerTileX = (Level.Player.BoundingRectangle.Left + Level.Player.BoundingRectangle.Right) / 2 / Tile.Width;
 
-                int lightLengthEnd = (int)Math.Floor(Position.Y / Tile.Height) - 1;
-                int dir = (int)Math.Floor((Position.X + localBounds.Width / 2) / Tile.Width);
+                int sightTileY = (int)Math.Floor(Position.Y / Tile.Height) - 1;
+                int sightTileX = (int)Math.Floor((Position.X + localBounds.Width / 2) / Tile.Width);
 
-                int dirIncrementDecrement = 1;
-                if (lightLengthStart < dir)
-                    dirIncrementDecrement = -1;
+                int step = 1;
+                if (playerTileX < sightTileX)
+                    step = -1;
 
                 bool blocked = false;
-                while (lightLengthStart != dir && !blocked)
+                while (playerTileX != sightTileX && !blocked)
                 {
-                    dir += dirIncrementDecrement;
-                    blocked = IsBlocked(Level.GetCollision(dir, lightLengthEnd), false);
+                    sightTileX += step;
+                    blocked = IsBlocked(Level.GetCollision(sightTileX, sightTileY), false);
                 }
 
                 if (!blocked)
@@ -369,12 +369,12 @@ namespace Platformer
 
                 bool TrackPlayerDontMoveHack = false;
 
-                float async = Tile.Width / 2;
-                if (position.X - async > Level.Player.Position.X)
+                float halfTileWidth = Tile.Width / 2;
+                if (position.X - halfTileWidth > Level.Player.Position.X)
                 {
                     direction = FaceDirection.Left;
                 }
-                else if (position.X + async < Level.Player.Position.X)
+                else if (position.X + halfTileWidth < Level.Player.Position.X)
                 {
                     direction = FaceDirection.Right;
                 }
@@ -483,8 +483,8 @@ namespace Platformer
                     }
                 }
 
-                Vector2 gEnemyPosition = new Vector2((int)direction * velocity * elapsed, 0.0f);
-                position += gEnemyPosition;
+                Vector2 movement = new Vector2((int)direction * velocity * elapsed, 0.0f);
+                position += movement;
             }
 
             if (this._projectileDamage > 0)
@@ -599,7 +599,7 @@ namespace Platformer
                     pos.X -= exclamationTexture.Width / 2;
 
                     // Pulse the scale based on a sin wave.
-                    float wave = (float)Math.Sin((double)(ExclamationWaitTime * 360.0f)) + 1.0f;
+                    float wave = (float)Math.Sin(ExclamationWaitTime * 360.0f) + 1.0f;
                     float scale = 1.0f + wave * 0.25f;
 
                     // Keep the exclamation centered while it grows.

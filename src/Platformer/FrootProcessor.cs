@@ -149,12 +149,12 @@ namespace Platformer
 			Level.Content.Load<Texture2D>("Sprites/MonsterM/Run");
 			Level.Content.Load<Texture2D>("Sprites/MonsterM/Zapped");
 
-			int leftBound = (int)(idleAnimation.FrameWidth * 0.9);
-			int left = (idleAnimation.FrameWidth - leftBound) / 2;
+			int width = (int)(idleAnimation.FrameWidth * 0.9);
+			int left = (idleAnimation.FrameWidth - width) / 2;
 
-			int idleheight = (int)(idleAnimation.FrameWidth * 0.9);
-			int top = idleAnimation.FrameHeight - idleheight;
-			localBounds = new Rectangle(left, top, leftBound, idleheight);
+			int height = (int)(idleAnimation.FrameWidth * 0.9);
+			int top = idleAnimation.FrameHeight - height;
+			localBounds = new Rectangle(left, top, width, height);
 		}
 
 
@@ -175,9 +175,9 @@ namespace Platformer
 
 			// where to spawn the text ?
 
-			Vector2 textSpwnPoint = position;
-			textSpwnPoint.Y = textSpwnPoint.Y - 100;
-			level.CreateDamageText(textSpwnPoint, nHealthAmount, false);
+			Vector2 textSpawnPoint = position;
+			textSpawnPoint.Y = textSpawnPoint.Y - 100;
+			level.CreateDamageText(textSpawnPoint, nHealthAmount, false);
 
 			if (_healthAmount <= 0)
 			{
@@ -307,7 +307,7 @@ namespace Platformer
 
 			if (DamageTime > 0)
 			{
-				DamageTime = (float)Math.Max(0.0f, DamageTime - elapsed);
+				DamageTime = Math.Max(0.0f, DamageTime - elapsed);
 
 				if (DamageTime <= 0)
 				{
@@ -317,7 +317,7 @@ namespace Platformer
 
 			if (DyingTime > 0)
 			{
-				DyingTime = (float)Math.Max(0.0f, DyingTime - elapsed);
+				DyingTime = Math.Max(0.0f, DyingTime - elapsed);
 
 				if (DyingTime <= 0)
 				{
@@ -331,21 +331,21 @@ namespace Platformer
 
 			if (GetHealth() <= 0.66f)
 			{
-				int spot1;
-				int max1 = level.CountEnemiesBottom((int)enemySpawnPosition[0].X-15, (int)enemySpawnPosition[0].Y,out spot1);
+				int enemiesRight;
+				int enemiesBelow = level.CountEnemiesBottom((int)enemySpawnPosition[0].X-15, (int)enemySpawnPosition[0].Y,out enemiesRight);
 
-				if (max1 < 4)
+				if (enemiesBelow < 4)
 				{
-					waitTime = (float)Math.Max(0.0f, waitTime - elapsed);
+					waitTime = Math.Max(0.0f, waitTime - elapsed);
 
 					if (waitTime <= 0)
 					{
 						waitTime = MaxWaitTime;
-						if (max1 - spot1 < 2) // this is the reserved spot
+						if (enemiesBelow - enemiesRight < 2) // this is the reserved spot
 						{
 							level.SpawnEnemy((int)enemySpawnPosition[1].X+1, (int)enemySpawnPosition[1].Y,FaceDirection.Right);
 						}
-						if (spot1 < 2) // since there are only 3 enemies per side allow for a 4th (it gets removed in level)
+						if (enemiesRight < 2) // since there are only 3 enemies per side allow for a 4th (it gets removed in level)
 						{
 							level.SpawnEnemy((int)enemySpawnPosition[2].X, (int)enemySpawnPosition[2].Y,FaceDirection.Left);
 						}					
@@ -357,7 +357,7 @@ namespace Platformer
 			if (_shotsFired > _maxShotsFired)
 			{ 
 				// cooldown
-				_shootingWaitTime = (float)Math.Max(0.0f, _shootingWaitTime - elapsed);
+				_shootingWaitTime = Math.Max(0.0f, _shootingWaitTime - elapsed);
 				if (_shootingWaitTime <= 0)
 				{
 					_shotsFired = 0;
@@ -365,7 +365,7 @@ namespace Platformer
 			}
 			else
 			{
-				_shootingWaitTime = (float)Math.Max(0.0f, _shootingWaitTime - elapsed);
+				_shootingWaitTime = Math.Max(0.0f, _shootingWaitTime - elapsed);
 				if (_shootingWaitTime <= 0)
 				{
 					_shotsFired++;
@@ -408,7 +408,7 @@ namespace Platformer
 
 			if (GetHealth() <= 0.40f)
 			{
-				_shootingDownWaitTime = (float)Math.Max(0.0f, _shootingDownWaitTime - elapsed);
+				_shootingDownWaitTime = Math.Max(0.0f, _shootingDownWaitTime - elapsed);
 				if (_shootingDownWaitTime <= 0)
 				{
 					_shootingDownWaitTime = ShootingDownDelayTime; // reset the cooldown

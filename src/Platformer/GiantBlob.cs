@@ -247,11 +247,11 @@ namespace Platformer
             
             if (_fallingDown)
             {
-                JumpTime = Math.Max(0.0f,JumpTime - (float)elapsed);
+                JumpTime = Math.Max(0.0f,JumpTime - elapsed);
                 velocity.Y = FallLaunchVelocity * (1f - (float)Math.Pow((JumpTime / MaxJumpTime), JumpControlPower));
                 velocity.Y *= elapsed;
                 
-                // fall download
+                // fall down
                 position += velocity;
 
                 // looking to see if we hit the no-click positioning
@@ -297,7 +297,7 @@ namespace Platformer
             // player flashing criteria
             if (DamageTime > 0f)
             {
-                DamageTime = Math.Max(0.0f, DamageTime - (float)elapsed);
+                DamageTime = Math.Max(0.0f, DamageTime - elapsed);
 
                 if (DamageTime <= 0f)
                     _btakingDamage = false;
@@ -308,14 +308,14 @@ namespace Platformer
             // dying flashing
             if (FlashingTime > 0f)
             {
-                FlashingTime = Math.Max(0.0f, FlashingTime - (float)elapsed);
+                FlashingTime = Math.Max(0.0f, FlashingTime - elapsed);
                 if (FlashingTime <= 0f)
                 {
                     _shouldRemove = true;
                 }
 
                 // enemy is not taking damage, dirt flash
-                dyingFlashTime = Math.Max(0.0f, dyingFlashTime - (float)elapsed);
+                dyingFlashTime = Math.Max(0.0f, dyingFlashTime - elapsed);
                 if (dyingFlashTime <= 0f)
                 {
                     _flashVisible = !_flashVisible;
@@ -326,8 +326,8 @@ namespace Platformer
 
             // Calculate tile position based on the side we are walking towards.
             float posX = Position.X + localBounds.Width / 2 * (int)direction;
-            int tileX = (int)Math.Floor(posX / 40f) - (int)direction;
-            int tileY = (int)Math.Floor(Position.Y / 32f);
+            int tileX = (int)Math.Floor(posX / Tile.Width) - (int)direction;
+            int tileY = (int)Math.Floor(Position.Y / Tile.Height);
 
             velocity.X = 0.0f;
 
@@ -343,11 +343,11 @@ namespace Platformer
 
             #region Shooting forward logic
 
-            int _currentMaxShots = _maxShotsFired;
+            int currentMaxShots = _maxShotsFired;
 
             if (_damageCounter < _damageNeeded )
             {
-                if (this._shotsFired > _currentMaxShots)
+                if (this._shotsFired > currentMaxShots)
                 {
                     _shootingWaitTime = Math.Max(0.0f, _shootingWaitTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
                     if (_shootingWaitTime <= 0)
@@ -381,7 +381,7 @@ namespace Platformer
                         this.Level.CreateBossProjectileFlameSpitBall(projectilePosition, shotTargetPosition, ProjectileDamage);
                         
                         // Wait till the delay is over to start shooting again.
-                        if (_shotsFired > _currentMaxShots)
+                        if (_shotsFired > currentMaxShots)
                         {
                             _shootingWaitTime = ShootingDelayTime;
                         }
@@ -414,8 +414,7 @@ namespace Platformer
             {
                 // Move in the current direction.
 
-                float MoveSpeedChange = MoveSpeed;
-                velocity.X = (int)direction * MoveSpeedChange * elapsed;
+                velocity.X = (int)direction * MoveSpeed * elapsed;
 
                 this._shootingWaitTime = Math.Max(0.0f, this._shootingWaitTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
                 if (this._shootingWaitTime <= 0)
@@ -531,7 +530,7 @@ namespace Platformer
 
         public override float GetHealth()
         {
-            return ((float)(_healthAmount) / (float)_maximumHealth);
+            return (float)_healthAmount / (float)_maximumHealth;
         }
         public override int GetBossXP()
         {

@@ -10,7 +10,7 @@ namespace Platformer
 {
     class GiantSlug : BossBase, IBoss
     {
-        private const int MaxBlobHealth = 3500;
+        private const int MaxBossHealth = 3500;
         private const int _BossXP = 1350;
 
         private FaceDirection direction = FaceDirection.Left;
@@ -166,8 +166,8 @@ namespace Platformer
             this.level = level;
             this.position = position;
 
-            _healthAmount = MaxBlobHealth;
-            _maximumHealth = MaxBlobHealth;
+            _healthAmount = MaxBossHealth;
+            _maximumHealth = MaxBossHealth;
 
             MoveSpeed = MoveSpeedBase;
 
@@ -230,9 +230,9 @@ namespace Platformer
                 DyingTime = MaxDyingTime;
 
                 //if I am not on  the list of enemies already
-                if (PlayerStatHolder.PlayerStatistics != null && !PlayerStatHolder.PlayerStatistics.EnemyUnlocks.Contains((byte)14))
+                if (PlayerStatHolder.PlayerStatistics != null && !PlayerStatHolder.PlayerStatistics.EnemyUnlocks.Contains(14))
                 {
-                    PlayerStatHolder.PlayerStatistics.EnemyUnlocks.Add((byte)14);
+                    PlayerStatHolder.PlayerStatistics.EnemyUnlocks.Add(14);
                     PlayerStatHolder.PlayerStatistics.SaveEnemyUnlocks();
                 }
             }
@@ -319,7 +319,7 @@ namespace Platformer
                     _shootingWaitTime = ShootingCooldownTime;
 
                     SoundHelper.PlaySound(spitSound, this.Level.Player.Position, position, -0.7f);
-                    this.Level.CreateBossProjectileSlimeSpit(this.position, this.Level.Player.Position - new Microsoft.Xna.Framework.Vector2(0, 30), 75);     
+                    this.Level.CreateBossProjectileSlimeSpit(this.position, this.Level.Player.Position - new Vector2(0, 30), 75);     
                 }
                 //pause on way
                 waitTime = Math.Max(0.0f, waitTime - (float)gameTime.ElapsedGameTime.TotalSeconds);
@@ -341,33 +341,31 @@ namespace Platformer
                 else
                 {
                     // Move in the current direction.
-                    float adjustedMovement = MoveSpeed;
-
-                    Vector2 velocity = new Vector2((int)direction * adjustedMovement * elapsed, 0.0f);
+                    Vector2 velocity = new Vector2((int)direction * MoveSpeed * elapsed, 0.0f);
                     position = position + velocity;
                 }
             }
         }
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            float min_width = Level.cameraPositionXAxis - idleAnimation.FrameWidth;
-            float min_height = Level.cameraPositionYAxis - idleAnimation.FrameHeight;
-            if (min_width < 0)
+            float minX = Level.cameraPositionXAxis - idleAnimation.FrameWidth;
+            float minY = Level.cameraPositionYAxis - idleAnimation.FrameHeight;
+            if (minX < 0)
             {
-                min_width = 0;
+                minX = 0;
             }
-            if (min_height < 0)
+            if (minY < 0)
             {
-                min_height = 0;
+                minY = 0;
             }
 
-            float max_width = Level.cameraPositionXAxis + spriteBatch.GraphicsDevice.Viewport.Width + idleAnimation.FrameWidth;
-            float max_height = Level.cameraPositionYAxis + spriteBatch.GraphicsDevice.Viewport.Height + idleAnimation.FrameHeight;
+            float maxX = Level.cameraPositionXAxis + spriteBatch.GraphicsDevice.Viewport.Width + idleAnimation.FrameWidth;
+            float maxY = Level.cameraPositionYAxis + spriteBatch.GraphicsDevice.Viewport.Height + idleAnimation.FrameHeight;
 
             // Draw facing the way the enemy is moving.
             SpriteEffects flip = (int)direction > 0 ? SpriteEffects.FlipHorizontally : SpriteEffects.None;
 
-            if (position.X >= min_width && position.X <= max_width && position.Y >= min_height && position.Y <= max_height)
+            if (position.X >= minX && position.X <= maxX && position.Y >= minY && position.Y <= maxY)
             {
                 if (!_flashVisible && !_isAlive)
                 {
