@@ -22,8 +22,8 @@ namespace Platformer
         Texture2D statusTexture;
         Vector2 statusPosition;
 
-        Texture2D shopTexture;
-        Vector2 shopPosition;
+        Texture2D databaseTexture;
+        Vector2 databasePosition;
 
         Texture2D backgroundTexture;
         Rectangle backgroundPosition;
@@ -76,8 +76,6 @@ namespace Platformer
             TransitionOffTime = TimeSpan.FromSeconds(.5);
 
             _totalLevels = 10;  //Change if more levels are made
-
-            int playerLevel = PlayerStatHolder.PlayerStatistics.PlayerWorld;  //The raw world for saving
 
             worldPosition = 0;  //What world set heading off with
 
@@ -197,7 +195,7 @@ namespace Platformer
             backTexture = content.Load<Texture2D>("Menus/Buttons/BButton");
             selectTexture = content.Load<Texture2D>("Menus/Buttons/AButton");
             statusTexture = content.Load<Texture2D>("Menus/Buttons/YButton");
-            shopTexture = content.Load<Texture2D>("Menus/Buttons/XButton");
+            databaseTexture = content.Load<Texture2D>("Menus/Buttons/XButton");
 
             levelBoxTexture = content.Load<Texture2D>("Menus/Parts/LevelBox");
             levelBoxTextureBack = content.Load<Texture2D>("Menus/Parts/LevelBoxDark");
@@ -248,23 +246,23 @@ namespace Platformer
                 new Vector2(viewport.TitleSafeArea.Width - 200, viewport.TitleSafeArea.Height - 50);
             statusPosition = screenOffset +
                 new Vector2(viewport.TitleSafeArea.Width / 2, viewport.TitleSafeArea.Height - 50);
-            shopPosition = screenOffset + 
+            databasePosition = screenOffset + 
                 new Vector2(viewport.TitleSafeArea.Width / 2, 5);
 
-            int testing = 7; 
+            int heightInBoxes = 7; 
 
             if (worldNumber == 1)
             {
-                testing = 0;
+                heightInBoxes = 0;
             }
 
             //Use a generic value for both boxes, should work if uniform size? Wish I could use arrays for this D8
             float boxWidth = (levelBoxTexture.Width * 4 + levelConnectTexture.Width * 3) / 2;
-            float boxHeight = (levelBoxTexture.Height * testing + levelConnectVertTexture.Height * 4) / 2;
+            float boxHeight = (levelBoxTexture.Height * heightInBoxes + levelConnectVertTexture.Height * 4) / 2;
 
             //Set first box to centre easily later, including bit for shop
             startingBoxPosition = screenOffset + new Vector2((viewport.TitleSafeArea.Width / 2) - (boxWidth)
-                ,(viewport.TitleSafeArea.Height / 2) - (boxHeight) + shopTexture.Height);
+                ,(viewport.TitleSafeArea.Height / 2) - (boxHeight) + databaseTexture.Height);
 
             mapCompassPosition = new Vector2(levelMapPosition.Left
                 ,levelMapPosition.Top);
@@ -316,13 +314,13 @@ namespace Platformer
                    clTransition);
             spriteBatch.Draw(statusTexture, statusPosition,
                    clTransition);
-            spriteBatch.Draw(shopTexture, shopPosition,
+            spriteBatch.Draw(databaseTexture, databasePosition,
                    clTransition);
 
             Fonts.DrawShadowedString(spriteBatch, Fonts.ButtonNamesFont, "Map", backPosition + new Vector2(backTexture.Width + 5, 5), clTransition, 2);
             Fonts.DrawShadowedString(spriteBatch, Fonts.ButtonNamesFont, "Enter", selectPosition - new Vector2(Fonts.ButtonNamesFont.MeasureString("Select").X + 2, -5), clTransition, 2);
             Fonts.DrawShadowedString(spriteBatch, Fonts.ButtonNamesFont, "Stats", statusPosition - new Vector2(Fonts.ButtonNamesFont.MeasureString("Stats").X + 2, -5), clTransition, 2);
-            Fonts.DrawShadowedString(spriteBatch, Fonts.ButtonNamesFont, "Database", shopPosition - new Vector2(Fonts.ButtonNamesFont.MeasureString("Database").X + 2, -5), clTransition, 2);
+            Fonts.DrawShadowedString(spriteBatch, Fonts.ButtonNamesFont, "Database", databasePosition - new Vector2(Fonts.ButtonNamesFont.MeasureString("Database").X + 2, -5), clTransition, 2);
 
             //You can't multiple missing components multiple times, so outside loop required
             Vector2 boxPosition = startingBoxPosition;

@@ -18,7 +18,7 @@ namespace Platformer
     /// </summary>
     internal class PlayerMapScreen : GameScreen
     {
-        #region Screen Runtime Variables (shadowed)
+        #region Screen Runtime Variables
         /// <summary>
         /// Texture for back button
         /// </summary>
@@ -44,13 +44,13 @@ namespace Platformer
         /// </summary>
         Vector2 statusPosition;
         /// <summary>
-        /// Texture for shopping button
+        /// Texture for database button
         /// </summary>
-        Texture2D shopTexture;
+        Texture2D databaseTexture;
         /// <summary>
-        /// Position of shopping button
+        /// Position of database button
         /// </summary>
-        Vector2 shopPosition;
+        Vector2 databasePosition;
         /// <summary>
         /// Background texture for the World Map
         /// </summary>
@@ -234,7 +234,7 @@ namespace Platformer
         ContentManager content;
         #endregion
 
-        #region Constructors (shadowed)
+        #region Constructors
         public PlayerMapScreen()
         {
             TransitionOnTime = TimeSpan.FromSeconds(1.5);
@@ -256,7 +256,7 @@ namespace Platformer
         }
         #endregion
 
-        #region Event Handlers (shadowed) + Handle Input
+        #region Event Handlers + Handle Input
 
         /// <summary>
         /// Allows the screen to process the left and right arrow keys
@@ -350,7 +350,7 @@ namespace Platformer
 
         #endregion
 
-        #region Load / Unload Content (shadowed)
+        #region Load / Unload Content
         /// <summary>
         /// Load the content for this screen
         /// </summary>
@@ -363,7 +363,7 @@ namespace Platformer
             backTexture = content.Load<Texture2D>("Menus/Buttons/BButton");
             selectTexture = content.Load<Texture2D>("Menus/Buttons/AButton");
             statusTexture = content.Load<Texture2D>("Menus/Buttons/YButton");
-            shopTexture = content.Load<Texture2D>("Menus/Buttons/XButton");
+            databaseTexture = content.Load<Texture2D>("Menus/Buttons/XButton");
 
             worldMapTexture = content.Load<Texture2D>("Menus/Maps/WorldSelect_Map");
             worldConnectTexture = content.Load<Texture2D>("Menus/Parts/WorldMapConnector");
@@ -385,7 +385,7 @@ namespace Platformer
             mapCircuitTexture = content.Load<Texture2D>("Menus/Parts/MapCircuit");
 
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewportSize = new Vector2(viewport.TitleSafeArea.X, viewport.TitleSafeArea.Y);
+            Vector2 screenOffset = new Vector2(viewport.TitleSafeArea.X, viewport.TitleSafeArea.Y);
             backgroundPosition = new Rectangle(viewport.X, viewport.Y, viewport.Width, viewport.Height);
             worldMapPosition = new Rectangle(viewport.TitleSafeArea.X, viewport.TitleSafeArea.Y,
                                               viewport.TitleSafeArea.Width, viewport.TitleSafeArea.Height);
@@ -395,7 +395,7 @@ namespace Platformer
             //Setting World Connector Positions
             float worldMaxWidth = (((world1Texture.Width * 3) + (worldConnectTexture.Width * 2)) / 2);
             float worldMaxHeight = (((world1Texture.Height * 2) + (worldConnectTextureVert.Height)) / 2);
-            world1Position = viewportSize + new Vector2((viewport.TitleSafeArea.Width / 2) - worldMaxWidth, (viewport.TitleSafeArea.Height / 2) - worldMaxHeight + shopTexture.Height);
+            world1Position = screenOffset + new Vector2((viewport.TitleSafeArea.Width / 2) - worldMaxWidth, (viewport.TitleSafeArea.Height / 2) - worldMaxHeight + databaseTexture.Height);
             world1ConnectorPosition = world1Position + new Vector2(world1Texture.Width, world1Texture.Height/2);
 
             world2Position = new Vector2(world1ConnectorPosition.X + worldConnectTexture.Width, world1Position.Y);
@@ -410,17 +410,17 @@ namespace Platformer
             world4ConnectorPosition = world5Position + new Vector2(world1Texture.Width, world1Texture.Height / 2);
             world4Position = new Vector2(world4ConnectorPosition.X + worldConnectTexture.Width, world6Position.Y);
 
-            backPosition = viewportSize + new Vector2(150, viewport.TitleSafeArea.Height - 50);
-            selectPosition = viewportSize + new Vector2(viewport.TitleSafeArea.Width - 200, viewport.TitleSafeArea.Height - 50);
-            statusPosition = viewportSize + new Vector2(viewport.TitleSafeArea.Width / 2, viewport.TitleSafeArea.Height - 50);
-            shopPosition = viewportSize + new Vector2(viewport.TitleSafeArea.Width / 2, 5);
+            backPosition = screenOffset + new Vector2(150, viewport.TitleSafeArea.Height - 50);
+            selectPosition = screenOffset + new Vector2(viewport.TitleSafeArea.Width - 200, viewport.TitleSafeArea.Height - 50);
+            statusPosition = screenOffset + new Vector2(viewport.TitleSafeArea.Width / 2, viewport.TitleSafeArea.Height - 50);
+            databasePosition = screenOffset + new Vector2(viewport.TitleSafeArea.Width / 2, 5);
 
-            world1TitlePosition = new Vector2(viewportSize.X + ((viewport.TitleSafeArea.Width / 2) - (world1TitleTexture.Width / 2)), shopPosition.Y + shopTexture.Height + 10);
-            world2TitlePosition = new Vector2(viewportSize.X + ((viewport.TitleSafeArea.Width / 2) - (world2TitleTexture.Width / 2)), shopPosition.Y + shopTexture.Height + 10);
-            world3TitlePosition = new Vector2(viewportSize.X + ((viewport.TitleSafeArea.Width / 2) - (world3TitleTexture.Width / 2)), shopPosition.Y + shopTexture.Height + 10);
-            world4TitlePosition = new Vector2(viewportSize.X + ((viewport.TitleSafeArea.Width / 2) - (world4TitleTexture.Width / 2)), shopPosition.Y + shopTexture.Height + 10);
-            world5TitlePosition = new Vector2(viewportSize.X + ((viewport.TitleSafeArea.Width / 2) - (world5TitleTexture.Width / 2)), shopPosition.Y + shopTexture.Height + 10);
-            world6TitlePosition = new Vector2(viewportSize.X + ((viewport.TitleSafeArea.Width / 2) - (world6TitleTexture.Width / 2)), shopPosition.Y + shopTexture.Height + 10);
+            world1TitlePosition = new Vector2(screenOffset.X + ((viewport.TitleSafeArea.Width / 2) - (world1TitleTexture.Width / 2)), databasePosition.Y + databaseTexture.Height + 10);
+            world2TitlePosition = new Vector2(screenOffset.X + ((viewport.TitleSafeArea.Width / 2) - (world2TitleTexture.Width / 2)), databasePosition.Y + databaseTexture.Height + 10);
+            world3TitlePosition = new Vector2(screenOffset.X + ((viewport.TitleSafeArea.Width / 2) - (world3TitleTexture.Width / 2)), databasePosition.Y + databaseTexture.Height + 10);
+            world4TitlePosition = new Vector2(screenOffset.X + ((viewport.TitleSafeArea.Width / 2) - (world4TitleTexture.Width / 2)), databasePosition.Y + databaseTexture.Height + 10);
+            world5TitlePosition = new Vector2(screenOffset.X + ((viewport.TitleSafeArea.Width / 2) - (world5TitleTexture.Width / 2)), databasePosition.Y + databaseTexture.Height + 10);
+            world6TitlePosition = new Vector2(screenOffset.X + ((viewport.TitleSafeArea.Width / 2) - (world6TitleTexture.Width / 2)), databasePosition.Y + databaseTexture.Height + 10);
 
             mapPDAPosition = new Vector2(viewport.TitleSafeArea.Right - mapPDATexture.Width, viewport.TitleSafeArea.Top);
             mapCircuitPosition = new Vector2(viewport.TitleSafeArea.Left, (viewport.TitleSafeArea.Top + viewport.TitleSafeArea.Height) / 2);
@@ -474,7 +474,7 @@ namespace Platformer
             double time = gameTime.TotalGameTime.TotalSeconds;
             float lerp = (float)(Math.Sin(time * 6) + 1.0f);
             // Scale up height and width by 15%, depending on the lerp value
-            float pulsatingScale = (float)(1.0f + (lerp * 0.15f));
+            float pulsatingScale = 1.0f + (lerp * 0.15f);
             float offsetX = (world1Texture.Width * (pulsatingScale - 1)) / 2;
             float offsetY = (world1Texture.Height * (pulsatingScale - 1)) / 2; 
             
@@ -589,7 +589,7 @@ namespace Platformer
             spriteBatch.Draw(backTexture, backPosition, colorWhite);
             spriteBatch.Draw(selectTexture, selectPosition, colorWhite);
             spriteBatch.Draw(statusTexture, statusPosition, colorWhite);
-            spriteBatch.Draw(shopTexture, shopPosition, colorWhite);
+            spriteBatch.Draw(databaseTexture, databasePosition, colorWhite);
             Fonts.DrawShadowedString(spriteBatch, Fonts.ButtonNamesFont, "Back", 
                 new Vector2(backPosition.X+backTexture.Width+5, backPosition.Y+5), colorWhite, 2);
             Fonts.DrawShadowedString(spriteBatch, Fonts.ButtonNamesFont, "Select",
@@ -599,8 +599,8 @@ namespace Platformer
                 new Vector2(statusPosition.X - Fonts.ButtonNamesFont.MeasureString("Stats").X - 2,
                             statusPosition.Y + 5), colorWhite, 2);
             Fonts.DrawShadowedString(spriteBatch, Fonts.ButtonNamesFont, "Database",
-                new Vector2(shopPosition.X - Fonts.ButtonNamesFont.MeasureString("Database").X - 2,
-                            shopPosition.Y + 5), colorWhite, 2);
+                new Vector2(databasePosition.X - Fonts.ButtonNamesFont.MeasureString("Database").X - 2,
+                            databasePosition.Y + 5), colorWhite, 2);
 
             spriteBatch.End();
 

@@ -296,11 +296,11 @@ namespace Platformer
 
         public bool LoadChallenge(int challenge, out double lastTimeTaken, out int healthPacks, out double bestTimeTaken)
         {
-            double timeTaken = 0, totalTime = 0;
-            int healthLeft = 0;
+            double timeTaken = 0, bestTime = 0;
+            int healthPacksUsed = 0;
             lastTimeTaken = timeTaken;
-            healthPacks = healthLeft;
-            bestTimeTaken = totalTime;
+            healthPacks = healthPacksUsed;
+            bestTimeTaken = bestTime;
             if (!this.ChallengeModeActive)
                 return false;
             bool bLoaded = false;
@@ -322,8 +322,8 @@ namespace Platformer
                                 using (StreamReader reader = new StreamReader(stream))
                                 {
                                     timeTaken = Double.Parse(reader.ReadLine(), System.Globalization.CultureInfo.InvariantCulture);
-                                    healthLeft = int.Parse(reader.ReadLine()); 
-                                    totalTime = Double.Parse(reader.ReadLine(), System.Globalization.CultureInfo.InvariantCulture);
+                                    healthPacksUsed = int.Parse(reader.ReadLine()); 
+                                    bestTime = Double.Parse(reader.ReadLine(), System.Globalization.CultureInfo.InvariantCulture);
                                     bLoaded = true;
                                 }
                             }
@@ -336,9 +336,9 @@ namespace Platformer
             if (bLoaded)
             {
                 lastTimeTaken = timeTaken;
-                healthPacks = healthLeft;
-                bestTimeTaken = totalTime;
-                LowestTimeTaken = totalTime;
+                healthPacks = healthPacksUsed;
+                bestTimeTaken = bestTime;
+                LowestTimeTaken = bestTime;
             }
             return bLoaded;
         }
@@ -411,10 +411,10 @@ namespace Platformer
         {
             get
             {
-                int experienceNeeded = Experience;
+                int experienceGained = Experience;
                 if (PlayerLevel > 1)
-                    experienceNeeded = Experience + CalculateTotalExperience(PlayerLevel - 1);
-                return experienceNeeded;
+                    experienceGained = Experience + CalculateTotalExperience(PlayerLevel - 1);
+                return experienceGained;
             }
         }
 

@@ -536,7 +536,7 @@ namespace Platformer
             pointHolderSelectedTexture = content.Load<Texture2D>(@"Menus/Parts/Border_Selected");
             emptyBlockTexture = content.Load<Texture2D>(@"Menus/Parts/Menu_EmptyBlock");
 
-            if (PlayerStatHolder.PlayerStatistics != null && PlayerStatHolder.PlayerStatistics.PlayerLevel == 50)
+            if (PlayerStatHolder.PlayerStatistics != null && PlayerStatHolder.PlayerStatistics.IsMaxLevel)
             {
                 filledBlockTexture = content.Load<Texture2D>(@"Menus/Parts/Menu_MaxedBlock");
             }
