@@ -332,7 +332,7 @@ namespace Platformer
                     string LevelRow = string.Empty;
                     for (int x = 0; x < LevelDimensions.X; x++)
                     {
-                        char c = (char)level.normalLevel[x, y];
+                        char c = level.normalLevel[x, y];
                         if (c == 0) //Empty tiles are written as '!'
                             c = '!';
 
@@ -349,7 +349,7 @@ namespace Platformer
                     string BackLevelRow = string.Empty;
                     for (int x = 0; x < LevelDimensions.X; x++)
                     {
-                        char c = (char)level.backgroundLevel[x, y];
+                        char c = level.backgroundLevel[x, y];
                         if (c == 0)
                             c = '.';
 
@@ -366,7 +366,7 @@ namespace Platformer
                     string ForeLevelRow = string.Empty;
                     for (int x = 0; x < LevelDimensions.X; x++)
                     {
-                        char c = (char)level.foregroundLevel[x, y];
+                        char c = level.foregroundLevel[x, y];
                         //Empty and special marker tiles are written as '!'
                         if (c == 0 || c == '$' || c == '%' || c == '#')
                             c = '!';
@@ -412,28 +412,28 @@ namespace Platformer
             int currentTileX = (int)Math.Floor(position.X / Tile.Width);
             int currentTileY = (int)Math.Floor(position.Y / Tile.Height);
 
-            string Pos = String.Format("Position(X,Y): {0}, {1}\n" +
+            string hudText = String.Format("Position(X,Y): {0}, {1}\n" +
                 "Normal tile selected: {2}\n" +
                 "Background tile selected: {3}\n" +
                 "Foreground tile selected: {4}\n" +
                 "Total coins: {5}",
                 currentTileX + 1, currentTileY + 1,
                 selectedTile.ToString(), selectedBackTile.ToString(), selectedForeTile.ToString(), level.TotalCoinValue);
-            if (levelDirty) Pos += "\n\nLevel modified but not saved.";
+            if (levelDirty) hudText += "\n\nLevel modified but not saved.";
 
-            Fonts.DrawShadowedString(batch, Fonts.CaptionFont, Pos, HudOrigin, Color.Yellow, 1);
+            Fonts.DrawShadowedString(batch, Fonts.CaptionFont, hudText, HudOrigin, Color.Yellow, 1);
 
             TileType currentTile = (TileType)level.normalLevel[currentTileX, currentTileY];
             BackTileType currentBackTile = (BackTileType)level.backgroundLevel[currentTileX, currentTileY];
             ForegroundTileType currentForeTile = (ForegroundTileType)level.foregroundLevel[currentTileX, currentTileY];
 
-            string UnderPos = String.Format("Cursor information\n" +
+            string cursorText = String.Format("Cursor information\n" +
                 "Normal tile: {0}\n" +
                 "Background tile: {1}\n" +
                 "Foreground tile: {2}",
                 currentTile.ToString(), currentBackTile.ToString(), currentForeTile.ToString());
             
-            Fonts.DrawShadowedString(batch, Fonts.CaptionFont, UnderPos, HudOrigin + new Vector2(450,  0), Color.Yellow, 1);
+            Fonts.DrawShadowedString(batch, Fonts.CaptionFont, cursorText, HudOrigin + new Vector2(450,  0), Color.Yellow, 1);
 
             batch.End();
         }

@@ -384,9 +384,9 @@ namespace Platformer
 
         private GameTime GetGameTime(ref long lastTime)
         {
-            long tmp = System.Diagnostics.Stopwatch.GetTimestamp();
-            long ticks = tmp - lastTime;
-            lastTime = tmp;
+            long now = System.Diagnostics.Stopwatch.GetTimestamp();
+            long ticks = now - lastTime;
+            lastTime = now;
 
             TimeSpan ElapsedRealTime = TimeSpan.FromTicks(ticks * TimeSpan.TicksPerSecond / System.Diagnostics.Stopwatch.Frequency);
 

@@ -160,21 +160,21 @@ namespace Platformer
             }
 
             int minutes = (int)time / 60;
-            double secondsE = (time - (minutes * 60));
-            double milliseconds = secondsE - Math.Floor(secondsE);
-            TotalTimeTaken = String.Format("{0:D2}:{1:D2}'{2:D2}", minutes, (int)Math.Floor(secondsE), (int)(milliseconds * 100));
+            double seconds = (time - (minutes * 60));
+            double milliseconds = seconds - Math.Floor(seconds);
+            TotalTimeTaken = String.Format("{0:D2}:{1:D2}'{2:D2}", minutes, (int)Math.Floor(seconds), (int)(milliseconds * 100));
 
 
             time -= HealthPacksLeft * 35;
             minutes = (int)time / 60;
-            secondsE = (time - (minutes * 60));
-            milliseconds = secondsE - Math.Floor(secondsE);
-            ActualTimeTaken = String.Format("{0:D2}:{1:D2}'{2:D2}", minutes, (int)Math.Floor(secondsE), (int)(milliseconds * 100));
+            seconds = (time - (minutes * 60));
+            milliseconds = seconds - Math.Floor(seconds);
+            ActualTimeTaken = String.Format("{0:D2}:{1:D2}'{2:D2}", minutes, (int)Math.Floor(seconds), (int)(milliseconds * 100));
 
             minutes = (int)bestTime / 60;
-            secondsE = (bestTime - (minutes * 60));
-            milliseconds = secondsE - Math.Floor(secondsE);
-            BestTimeTaken = String.Format("{0:D2}:{1:D2}'{2:D2}", minutes, (int)Math.Floor(secondsE), (int)(milliseconds * 100));
+            seconds = (bestTime - (minutes * 60));
+            milliseconds = seconds - Math.Floor(seconds);
+            BestTimeTaken = String.Format("{0:D2}:{1:D2}'{2:D2}", minutes, (int)Math.Floor(seconds), (int)(milliseconds * 100));
         }
 
         #endregion
@@ -202,11 +202,11 @@ namespace Platformer
             databaseFilesTexture = content.Load<Texture2D>("Menus/Parts/Border_Database_Files");
 
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewportSize = new Vector2(viewport.TitleSafeArea.X, viewport.TitleSafeArea.Y);
+            Vector2 screenOffset = new Vector2(viewport.TitleSafeArea.X, viewport.TitleSafeArea.Y);
 
             //name position
 
-            databaseNamePosition = viewportSize;
+            databaseNamePosition = screenOffset;
             databaseNamePosition.X = (viewport.X + viewport.Width) / 2 - databaseCreaturesTexture.Width / 2;
             databaseNamePosition.Y += 20;
 
@@ -219,7 +219,7 @@ namespace Platformer
             nextPosition.X += databaseCreaturesTexture.Width;
 
 
-            Vector2 borderUpperLeftPosition = new Vector2(viewport.Width / 2 - 500, viewportSize.Y);
+            Vector2 borderUpperLeftPosition = new Vector2(viewport.Width / 2 - 500, screenOffset.Y);
 
             borderPosition[1] = borderUpperLeftPosition + new Vector2(20, 120);
             borderPosition[2] = borderPosition[1] + new Vector2(0, 70);
@@ -233,14 +233,14 @@ namespace Platformer
             borderPosition[10] = borderPosition[9] + new Vector2(0, 70);
 
 
-            dataScreenPosition = new Rectangle((int)borderPosition[6].X + 230, (int)viewportSize.Y + 100, 400, 400);
+            dataScreenPosition = new Rectangle((int)borderPosition[6].X + 230, (int)screenOffset.Y + 100, 400, 400);
 
             backgroundPosition = new Rectangle(viewport.TitleSafeArea.X, viewport.TitleSafeArea.Y, viewport.TitleSafeArea.Width, viewport.TitleSafeArea.Height);
 
-            backPosition = viewportSize + new Vector2(150, viewport.TitleSafeArea.Height - 60);
-            selectPosition = viewportSize + new Vector2(viewport.TitleSafeArea.Width - 200, viewport.TitleSafeArea.Height - 60);
+            backPosition = screenOffset + new Vector2(150, viewport.TitleSafeArea.Height - 60);
+            selectPosition = screenOffset + new Vector2(viewport.TitleSafeArea.Width - 200, viewport.TitleSafeArea.Height - 60);
 
-            statoutlinePosition = new Rectangle((int)viewportSize.X, (int)backPosition.Y - 100, viewport.TitleSafeArea.Width, 80);
+            statoutlinePosition = new Rectangle((int)screenOffset.X, (int)backPosition.Y - 100, viewport.TitleSafeArea.Width, 80);
 
 
 
@@ -251,7 +251,7 @@ namespace Platformer
             dataScreenTexture = content.Load<Texture2D>("Menus/Parts/StatOutline");
 
             LoadStatistics();
-            SoundHelper.PlayMusic(content.Load<Song>("Sounds/Music/Map Music"), Platformer.SongTypeEnum.MapScreen);
+            SoundHelper.PlayMusic(content.Load<Song>("Sounds/Music/Map Music"), SongTypeEnum.MapScreen);
         }
 
         /// <summary>
@@ -316,17 +316,16 @@ namespace Platformer
             }
             else
             {
-                Vector2 mposition;
-                mposition = new Vector2(dataScreenPosition.X - Fonts.HudDetailFont.MeasureString("Challenge Not Yet Completed").X / 2 + 200, dataScreenPosition.Y + 100);
-                Color clTransition2 = new Color();
+                Vector2 messagePosition = new Vector2(dataScreenPosition.X - Fonts.HudDetailFont.MeasureString("Challenge Not Yet Completed").X / 2 + 200, dataScreenPosition.Y + 100);
+                Color clNotCompleted = new Color();
 
-                clTransition2.G = 0;
-                clTransition2.B = 0;
-                clTransition2.R = (byte)(255.0f * TransitionAlpha);
-                clTransition2.A = (byte)(255.0f * TransitionAlpha);
+                clNotCompleted.G = 0;
+                clNotCompleted.B = 0;
+                clNotCompleted.R = (byte)(255.0f * TransitionAlpha);
+                clNotCompleted.A = (byte)(255.0f * TransitionAlpha);
 
 
-                Fonts.DrawShadowedString(spriteBatch, Fonts.HudDetailFont, "Challenge Not Yet Completed", mposition, clTransition2, 2);
+                Fonts.DrawShadowedString(spriteBatch, Fonts.HudDetailFont, "Challenge Not Yet Completed", messagePosition, clNotCompleted, 2);
             }
 
             spriteBatch.End();

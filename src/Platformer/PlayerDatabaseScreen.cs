@@ -221,16 +221,14 @@ namespace Platformer
         /// Loads a new enemy sprite in the array of given position
         /// </summary>
         /// <param name="enemyType"></param>
-        /// <param name="position"></param>
-        private void LoadEnemy(string enemyType, int position)
+        /// <param name="index"></param>
+        private void LoadEnemy(string enemyType, int index)
         {
-            string fillerStr = "Sprites/Monster" + enemyType + "/";
+            string spriteFolder = "Sprites/Monster" + enemyType + "/";
 
-            Animation animation;
+            Animation animation = new Animation(this.content.Load<Texture2D>(spriteFolder + "Idle"), 0.1f, true);
 
-            animation = new Animation(this.content.Load<Texture2D>(fillerStr + "Idle"), 0.1f, true);
-
-            enemySprites[position].PlayAnimation(animation);
+            enemySprites[index].PlayAnimation(animation);
         }
 
         public override void LoadContent()
@@ -283,7 +281,7 @@ namespace Platformer
             this.nextPosition.X += this.databaseCreaturesTexture.Width;
 
             // Set position to borders
-            Vector2 startPosition = new Vector2((int)(viewport.Width / 2 - 500), position.Y);
+            Vector2 startPosition = new Vector2(viewport.Width / 2 - 500, position.Y);
 
             this.borderPosition[1] = startPosition + new Vector2(20, 120);
 

@@ -84,13 +84,13 @@ namespace Platformer
             video = content.Load<Video>("Videos/DemoGameplay");
 
 			GameStarting = false;
-            Animation settingsBackground = new Animation(content.Load<Texture2D>("Menus/Titles/PressStart"), 0.05f, true);
+            Animation pressStartAnimation = new Animation(content.Load<Texture2D>("Menus/Titles/PressStart"), 0.05f, true);
             blinkingEyes = new Animation(content.Load<Texture2D>("Overlays/SplashScreens/EyesBlink"), 0.07f, false);
             lookingEyes = new Animation(content.Load<Texture2D>("Overlays/SplashScreens/EyesLook"), 0.07f, false);
             risingEyes = new Animation(content.Load<Texture2D>("Overlays/SplashScreens/EyesRise"), 0.05f, false);
             loweringEyes = new Animation(content.Load<Texture2D>("Overlays/SplashScreens/EyesDown"), 0.05f, false);
 
-            sprite.PlayAnimation(settingsBackground);
+            sprite.PlayAnimation(pressStartAnimation);
             charSprite.PlayAnimation(risingEyes);
             player = new VideoPlayer();
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
@@ -174,7 +174,7 @@ namespace Platformer
                         headHiding = false;
                         charSprite.PlayAnimation(risingEyes);
 
-                        int IntRandInterv = faceRandom.Next(300) - 150;
+                        int headOffsetX = faceRandom.Next(300) - 150;
                         randomSelection = faceRandom.Next(100);
 
                         if (randomSelection > 50)
@@ -188,7 +188,7 @@ namespace Platformer
                             headPosition = bottomMid;
                         }
 
-                        headPosition.X += IntRandInterv;                       
+                        headPosition.X += headOffsetX;                       
                     }
 
                 }
