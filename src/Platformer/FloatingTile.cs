@@ -175,21 +175,21 @@ namespace Platformer
 
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            float min_width = level.cameraPositionXAxis - texture.Width;
-            float min_height = level.cameraPositionYAxis - texture.Height;
-            if (min_width < 0)
+            float minX = level.cameraPositionXAxis - texture.Width;
+            float minY = level.cameraPositionYAxis - texture.Height;
+            if (minX < 0)
             {
-                min_width = 0;
+                minX = 0;
             }
-            if (min_height < 0)
+            if (minY < 0)
             {
-                min_height = 0;
+                minY = 0;
             }
 
-            float max_width = level.cameraPositionXAxis + spriteBatch.GraphicsDevice.Viewport.Width + texture.Width;
-            float max_height = level.cameraPositionYAxis + spriteBatch.GraphicsDevice.Viewport.Height + texture.Height;
+            float maxX = level.cameraPositionXAxis + spriteBatch.GraphicsDevice.Viewport.Width + texture.Width;
+            float maxY = level.cameraPositionYAxis + spriteBatch.GraphicsDevice.Viewport.Height + texture.Height;
 
-            if (position.X >= min_width && position.X <= max_width && position.Y >= min_height && position.Y <= max_height)
+            if (position.X >= minX && position.X <= maxX && position.Y >= minY && position.Y <= maxY)
             {
                 spriteBatch.Draw(texture, Position, null, Color.White, 0, origin, 1, SpriteEffects.None, 0);
             }

@@ -74,8 +74,8 @@ namespace Platformer
             if (!_showScreen)
                 return;
 
-            float left = level.cameraPositionXAxis - 40;
-            float top = level.cameraPositionYAxis - 32;
+            float left = level.cameraPositionXAxis - Tile.Width;
+            float top = level.cameraPositionYAxis - Tile.Height;
 
             if (left < 0)
             {

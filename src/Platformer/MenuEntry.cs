@@ -237,31 +237,31 @@ namespace Platformer
 
             color *= screen.TransitionAlpha;
 
-            ScreenManager ScreenMangerObj = screen.ScreenManager;
-            SpriteBatch spriteBatch = ScreenMangerObj.SpriteBatch;
-            SpriteFont font = ScreenMangerObj.Font;
+            ScreenManager screenManager = screen.ScreenManager;
+            SpriteBatch spriteBatch = screenManager.SpriteBatch;
+            SpriteFont font = screenManager.Font;
 
             Vector2 origin = new Vector2(0, font.LineSpacing / 2);
 
-            Vector2 origin1;
+            Vector2 scaleOffset;
 
             if (textureNormal == null)
             {
-                origin1 = font.MeasureString(text) * (scale - 1) / 2;
-                spriteBatch.DrawString(font, text, position - origin1, color, 0, origin, scale, SpriteEffects.None, 0);
+                scaleOffset = font.MeasureString(text) * (scale - 1) / 2;
+                spriteBatch.DrawString(font, text, position - scaleOffset, color, 0, origin, scale, SpriteEffects.None, 0);
             }
             else
             {
                 Texture2D texture = (isSelected) ? textureSelected : textureNormal;
-                origin1 = new Vector2((texture.Width * (scale - 1) / 2), texture.Height * (scale - 1) / 2);
+                scaleOffset = new Vector2((texture.Width * (scale - 1) / 2), texture.Height * (scale - 1) / 2);
 
-                Color color1 = Color.White * screen.TransitionAlpha;
-                spriteBatch.Draw(texture, position - origin1, null, color1, 0,
+                Color textureColor = Color.White * screen.TransitionAlpha;
+                spriteBatch.Draw(texture, position - scaleOffset, null, textureColor, 0,
                     new Vector2(0, 0), scale, SpriteEffects.None, 0);
 
                 if (menuType == MenuEntryType.Checkbox)
                 {
-                    spriteBatch.Draw((_checkedStatus == true) ? textureCheckboxTicked : textureCheckbox, checkboxPosition, color1);
+                    spriteBatch.Draw(_checkedStatus ? textureCheckboxTicked : textureCheckbox, checkboxPosition, textureColor);
                 }
                 else if (menuType == MenuEntryType.Slider)
                 {
@@ -270,9 +270,9 @@ namespace Platformer
                         Vector2 sliderPos = sliderPosition;
                         sliderPos.X += (textureBorder.Width * i);
                         if (i < _sliderValue)
-                            spriteBatch.Draw(textureBorderOn, sliderPos, color1);
+                            spriteBatch.Draw(textureBorderOn, sliderPos, textureColor);
                         else
-                            spriteBatch.Draw(textureBorder, sliderPos, color1);
+                            spriteBatch.Draw(textureBorder, sliderPos, textureColor);
                     }
 
                     if (isSelected)
@@ -283,8 +283,8 @@ namespace Platformer
                         ArrowLeftPos.X -= (arrowLeftTexture.Width + (arrowLeftTexture.Width / 2));
                         ArrowRightPos.X += (((textureBorder.Width) * 10) + (arrowLeftTexture.Width / 2));
 
-                        spriteBatch.Draw(arrowLeftTexture, ArrowLeftPos, color1);
-                        spriteBatch.Draw(arrowRightTexture, ArrowRightPos, color1);
+                        spriteBatch.Draw(arrowLeftTexture, ArrowLeftPos, textureColor);
+                        spriteBatch.Draw(arrowRightTexture, ArrowRightPos, textureColor);
                     }
                 }
             }

@@ -30,7 +30,7 @@ namespace Platformer
         Vector2 backPosition;
         Texture2D selectTexture;
         Vector2 selectPosition;
-        Vector2 confirmPosition;
+        Vector2 titlePosition;
         Vector2 messagePosition;
         #endregion
 
@@ -122,8 +122,8 @@ namespace Platformer
             backPosition = backgroundPosition + new Vector2(50, backgroundTexture.Height - 100);
             selectPosition = backgroundPosition + new Vector2(backgroundTexture.Width - 100, backgroundTexture.Height - 100);
 
-            confirmPosition.X = backgroundPosition.X + (backgroundTexture.Width - ScreenManager.Font.MeasureString(_title).X) / 2;
-            confirmPosition.Y = backgroundPosition.Y + 47;
+            titlePosition.X = backgroundPosition.X + (backgroundTexture.Width - ScreenManager.Font.MeasureString(_title).X) / 2;
+            titlePosition.Y = backgroundPosition.Y + 47;
 
             _message = Fonts.BreakTextIntoLines(_message, 36, 10);
 
@@ -204,7 +204,7 @@ namespace Platformer
                 Fonts.DrawShadowedString(spriteBatch, _gameBox ? Fonts.GameMessageBoxButtonsFont : Fonts.ButtonNamesFont, _yesbutton, new Vector2(selectPosition.X - fYesButtonLength - 2, selectPosition.Y + 5), _gameBox ? Color.WhiteSmoke : Color.Yellow, 2);
 
                 // Draw the message box text.
-                Fonts.DrawShadowedString(spriteBatch, ScreenManager.Font, _title, confirmPosition, Color.Gold, 2);
+                Fonts.DrawShadowedString(spriteBatch, ScreenManager.Font, _title, titlePosition, Color.Gold, 2);
                 Fonts.DrawShadowedString(spriteBatch, Fonts.GearInfoFont, _message, messagePosition, Color.White, 2);
             }
 

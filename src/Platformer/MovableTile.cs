@@ -145,11 +145,11 @@ namespace Platformer
 
             if (Level.movableTiles.Count > 0)
             {
-                foreach (MovableTile foo in level.movableTiles)
+                foreach (MovableTile other in level.movableTiles)
                 {
-                    if (BoundingRectangle != foo.BoundingRectangle)
+                    if (BoundingRectangle != other.BoundingRectangle)
                     {
-                        if (this.BoundingRectangle.Intersects(foo.BoundingRectangle))
+                        if (this.BoundingRectangle.Intersects(other.BoundingRectangle))
                         {
                             velocity = new Vector2(0, 0);
                             waitTime = MaxWaitTime;
@@ -174,21 +174,21 @@ namespace Platformer
 
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            float min_width = level.cameraPositionXAxis - texture.Width;
-            float min_height = level.cameraPositionYAxis - texture.Height;
-            if (min_width < 0)
+            float minX = level.cameraPositionXAxis - texture.Width;
+            float minY = level.cameraPositionYAxis - texture.Height;
+            if (minX < 0)
             {
-                min_width = 0;
+                minX = 0;
             }
-            if (min_height < 0)
+            if (minY < 0)
             {
-                min_height = 0;
+                minY = 0;
             }
 
-            float max_width = level.cameraPositionXAxis + spriteBatch.GraphicsDevice.Viewport.Width + texture.Width;
-            float max_height = level.cameraPositionYAxis + spriteBatch.GraphicsDevice.Viewport.Height + texture.Height;
+            float maxX = level.cameraPositionXAxis + spriteBatch.GraphicsDevice.Viewport.Width + texture.Width;
+            float maxY = level.cameraPositionYAxis + spriteBatch.GraphicsDevice.Viewport.Height + texture.Height;
 
-            if (position.X >= min_width && position.X <= max_width && position.Y >= min_height && position.Y <= max_height)
+            if (position.X >= minX && position.X <= maxX && position.Y >= minY && position.Y <= maxY)
             {
                 Color color = Color.White;
 

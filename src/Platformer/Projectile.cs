@@ -60,7 +60,7 @@ namespace Platformer
 			_smokeTrail = bSmokeTrail;
 		}
 
-		public Projectile(Level level, Vector2 position, FaceDirection dir, float speed, bool playerOwned, int damage, Texture2D projectileSprite, Texture2D projectileExplode, Texture2D glowText, bool bEnergyProjectile)
+		public Projectile(Level level, Vector2 position, FaceDirection dir, float speed, bool playerOwned, int damage, Texture2D projectileSprite, Texture2D projectileExplode, Texture2D glowTexture, bool bEnergyProjectile)
 		{
 			this.level = level;
 			this.position = position;
@@ -80,10 +80,10 @@ namespace Platformer
 			DamageAmount = damage;
 			originalPosition = position;
 
-			glowTexture = (glowText == null) ? projectileSprite : glowText;
+			this.glowTexture = (glowTexture == null) ? projectileSprite : glowTexture;
 			_energyProjectile = bEnergyProjectile;
 
-			if (glowText != null)
+			if (glowTexture != null)
 			{
 				_smokeTrail = false; // turn off smoke when glow is present
 			}
@@ -117,31 +117,29 @@ namespace Platformer
 					Destroy(false);
 				}
 
-				Vector2 origPos = Position;
+				Vector2 effectPosition = Position;
 
 				if (direction == FaceDirection.Right)
 				{
-					origPos.X = origPos.X - (projectileMoving.FrameWidth / 2);
+					effectPosition.X = effectPosition.X - (projectileMoving.FrameWidth / 2);
 				}
 
 				if (_energyProjectile)
 				{
-					origPos.Y = origPos.Y - projectileMoving.FrameHeight;
-					level.CreateParticleEffect(origPos, 0, 0, SparkleTypeEnum.FadingGlow, glowTexture);
+					effectPosition.Y = effectPosition.Y - projectileMoving.FrameHeight;
+					level.CreateParticleEffect(effectPosition, 0, 0, SparkleTypeEnum.FadingGlow, glowTexture);
 				}
 
 				if (_smokeTrail)
 				{
-					origPos.Y = origPos.Y - 20;
-					level.CreateLightSmokeEffect(origPos, 15, 15);
+					effectPosition.Y = effectPosition.Y - 20;
+					level.CreateLightSmokeEffect(effectPosition, 15, 15);
 				}
 			}
 
 			if (_projectileAlive)
 			{
-				Vector2 targetPos = (new Vector2((int)direction * MoveSpeed * elapsed, 0));
-
-				position += targetPos;
+				position += new Vector2((int)direction * MoveSpeed * elapsed, 0);
 				originalPosition = position;
 			}
 		}

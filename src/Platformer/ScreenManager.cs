@@ -17,7 +17,7 @@ namespace Platformer
     {
         private SpriteBatch spriteBatch;
         private SpriteFont font;
-        private SpriteFont messages;
+        private SpriteFont messageFont;
         private SpriteFont tipFont;
         private Texture2D blankTexture;
         private Animation barrelAnimation;
@@ -53,7 +53,7 @@ namespace Platformer
 
         public SpriteFont MessageFont
         {
-            get { return messages; }
+            get { return messageFont; }
         }
 
         public SpriteFont TipFont
@@ -99,7 +99,7 @@ namespace Platformer
 
             spriteBatch = new SpriteBatch(GraphicsDevice);
             font = content.Load<SpriteFont>("Fonts/Menu/menufont");
-            messages = content.Load<SpriteFont>("Fonts/Menu/loadingFont");
+            messageFont = content.Load<SpriteFont>("Fonts/Menu/loadingFont");
             tipFont = content.Load<SpriteFont>("Fonts/Menu/statsmenufont");
             blankTexture = content.Load<Texture2D>("Menus/Backgrounds/blank");
 

@@ -40,14 +40,14 @@ namespace Platformer
                 }
 
                 float lr = 0;
-                float underDeterminal = Math.Abs(playerPosition.X - soundPosition.X);
-                if (underDeterminal > MaxSeperationDistance)
+                float horizontalDistance = Math.Abs(playerPosition.X - soundPosition.X);
+                if (horizontalDistance > MaxSeperationDistance)
                 {
                     lr = 1.0f;
                 }
                 else
                 {
-                    lr = underDeterminal / MaxSeperationDistance;
+                    lr = horizontalDistance / MaxSeperationDistance;
                 }
 
                 lr *= lrSign;
@@ -137,7 +137,7 @@ namespace Platformer
         {
             get
             {
-                return new Circle(Position, 13.333333f);
+                return new Circle(Position, Tile.Width / 3.0f);
             }
         }
 
@@ -228,8 +228,8 @@ namespace Platformer
           
             #region Create a rectangle surrounding the camera...
 
-            float startX = level.cameraPositionXAxis - 40f;
-            float startY = level.cameraPositionYAxis - 32f;
+            float startX = level.cameraPositionXAxis - Tile.Width;
+            float startY = level.cameraPositionYAxis - Tile.Height;
 
             if (startX < 0)
             {

@@ -96,18 +96,18 @@ namespace Platformer
                 color = new Color(75, 75, 75, 75);
             }
 
-            float fVelMin = 25;
-            float fVelMax = 34;
+            float fTimeBase = 25;
+            float fVelBase = 34;
             if (sparkleType == SparkleTypeEnum.Smoke)
             {
-                fVelMin = 50;
-                fVelMax = 50;
+                fTimeBase = 50;
+                fVelBase = 50;
             }
-            float fV = (fVelMin + level.random.Next((int)fVelMin)) / 50;
+            float fTime = (fTimeBase + level.random.Next((int)fTimeBase)) / 50;
             if (sparkleType == SparkleTypeEnum.FadingGlow)
-                fV = 1;
-            float fVel = fVelMax + level.random.Next((int)fVelMax);
-            SparkleData sparkle = new SparkleData(position + new Vector2(posX, posY), color, fV, fVel);
+                fTime = 1;
+            float fVel = fVelBase + level.random.Next((int)fVelBase);
+            SparkleData sparkle = new SparkleData(position + new Vector2(posX, posY), color, fTime, fVel);
             if (posX < Width / 3)
                 sparkle.DriftDirection = FaceDirection.Left;
             else if (posX > Width - Width / 3)
@@ -156,17 +156,17 @@ namespace Platformer
                     }
                 }
                 Color col = sparkles[i].Color;
-                float fV = sparkles[i].ShowTime / sparkles[i].MaxShowTime;
+                float fFade = sparkles[i].ShowTime / sparkles[i].MaxShowTime;
                 if (sparkleType != SparkleTypeEnum.FadingGlow)
-                    fV *= 2;
+                    fFade *= 2;
                 else
-                    fV *= 1.5f;
-                sparkles[i].Size = fV;
-                if (fV > 1.0f) fV = 1.0f;
-                col.R = (byte)(col.R * fV);
-                col.G = (byte)(col.G * fV);
-                col.B = (byte)(col.B * fV);
-                col.A = (byte)(col.A * fV);
+                    fFade *= 1.5f;
+                sparkles[i].Size = fFade;
+                if (fFade > 1.0f) fFade = 1.0f;
+                col.R = (byte)(col.R * fFade);
+                col.G = (byte)(col.G * fFade);
+                col.B = (byte)(col.B * fFade);
+                col.A = (byte)(col.A * fFade);
                 sparkles[i].Color = col;
             }
             // Remove the expired sparkles, replacing them for the sparkle type.

@@ -79,8 +79,8 @@ namespace Platformer
             {
                 return new Rectangle((int)Position.X,
                                     (int)Position.Y,
-                                    40,
-                                    32);
+                                    Tile.Width,
+                                    Tile.Height);
             }
         }
 
@@ -101,12 +101,12 @@ namespace Platformer
         {
             get
             {
-                int lRadiusX = (int)basePosition.X;
-                int lRadiusY = 40;
-                int lBottomY = (int)basePosition.Y;
-                int lHeight = 200;
+                int left = (int)basePosition.X;
+                int width = Tile.Width;
+                int top = (int)basePosition.Y;
+                int height = 200;
 
-                return new Rectangle(lRadiusX, lBottomY, lRadiusY, lHeight);
+                return new Rectangle(left, top, width, height);
 
             
             }
@@ -159,8 +159,8 @@ namespace Platformer
 
             // Get the position of the spikes in our map coordinates.
 
-            int xMapCoord = (int)basePosition.X / 40;
-            int yMapCoord = ((int)basePosition.Y / 32) + 1;
+            int xMapCoord = (int)basePosition.X / Tile.Width;
+            int yMapCoord = ((int)basePosition.Y / Tile.Height) + 1;
 
             if (Level.GetCollision(xMapCoord, yMapCoord) == TileCollision.Impassable)
             {
@@ -196,27 +196,27 @@ namespace Platformer
         {
             // Check if the spikes is in the screen before drawing
 
-            int horizAllowance = 40;
-            int vertAllowance = 32;
+            int horizAllowance = Tile.Width;
+            int vertAllowance = Tile.Height;
 
-            float hPosEnd = Level.cameraPositionXAxis - horizAllowance;
-            float hPosStart = Level.cameraPositionXAxis + ((float)spriteBatch.GraphicsDevice.Viewport.Width);
-            float vPosEnd = Level.cameraPositionYAxis - vertAllowance;
-            float vPosStart = Level.cameraPositionYAxis + (float)spriteBatch.GraphicsDevice.Viewport.Height;
+            float minX = Level.cameraPositionXAxis - horizAllowance;
+            float maxX = Level.cameraPositionXAxis + spriteBatch.GraphicsDevice.Viewport.Width;
+            float minY = Level.cameraPositionYAxis - vertAllowance;
+            float maxY = Level.cameraPositionYAxis + spriteBatch.GraphicsDevice.Viewport.Height;
             
 
-            if (hPosEnd < 0.0f)
+            if (minX < 0.0f)
             {
-                hPosEnd = 0.0f;
+                minX = 0.0f;
             }
 
-            if (vPosEnd < 0.0f)
+            if (minY < 0.0f)
             {
-                vPosEnd = 0.0f;
+                minY = 0.0f;
             }
 
             
-            if (Position.X >= hPosEnd && Position.X <= hPosStart && Position.Y >= vPosEnd && Position.Y <= vPosStart)
+            if (Position.X >= minX && Position.X <= maxX && Position.Y >= minY && Position.Y <= maxY)
             {
                 Color lNewColour = new Color();
                 lNewColour.R = (byte)(255.0f * (ShowTime / MaxShowTime));
