@@ -27,7 +27,7 @@ namespace Platformer
         {
             if (this.content == null)
             {
-                this.content = new ContentManager((IServiceProvider)ScreenManager.Game.Services, "Content");
+                this.content = new ContentManager(ScreenManager.Game.Services, "Content");
             }
 
             this.backgroundTexture = content.Load<Texture2D>("Menus/Backgrounds/background");

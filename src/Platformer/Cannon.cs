@@ -61,8 +61,8 @@ namespace Platformer
 
         public void LoadContent()
         {
-            string _dir = "Sounds/BossD/";
-            zappedSound = Level.Content.Load<SoundEffect>(_dir + "Shocked");
+            string soundPath = "Sounds/BossD/";
+            zappedSound = Level.Content.Load<SoundEffect>(soundPath + "Shocked");
             zappedAnimation = new Animation(Level.Content.Load<Texture2D>("Tiles/Objects/TurretZapped"), 0.1f, true);
             sprite.PlayAnimation(zappedAnimation);
         }

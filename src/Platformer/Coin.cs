@@ -159,8 +159,7 @@ namespace Platformer
             if (pos.X >= visibleAreaStartXAxis && pos.X <= visibleAreaEndXAxis &&
                 pos.Y >= visibleAreaStartYAxis && pos.Y <= visibleAreaEndYAxis)
             {
-                Color newColor = new Color();
-                newColor = GetColor * (ShowTime / MaxShowTime);
+                Color newColor = GetColor * (ShowTime / MaxShowTime);
 
                 if (!_shouldRemove && _wasCollected)
                 {

@@ -57,14 +57,14 @@ namespace Platformer
 
             float vScroll = cameraPositionY * VerticalScrollRate;
 
-            int x = (int)Math.Floor(scroll / segmentWidth);
-            int y = x + 1;
-            scroll = (scroll / segmentWidth - x) * -segmentWidth;
+            int leftSegment = (int)Math.Floor(scroll / segmentWidth);
+            int rightSegment = leftSegment + 1;
+            scroll = (scroll / segmentWidth - leftSegment) * -segmentWidth;
 
             //Draw the segments.
-            spriteBatch.Draw(Textures[x % Textures.Length], new Vector2(scroll, vScroll), Color.White);
+            spriteBatch.Draw(Textures[leftSegment % Textures.Length], new Vector2(scroll, vScroll), Color.White);
 
-            spriteBatch.Draw(Textures[y % Textures.Length], new Vector2(scroll + segmentWidth, vScroll), Color.White);
+            spriteBatch.Draw(Textures[rightSegment % Textures.Length], new Vector2(scroll + segmentWidth, vScroll), Color.White);
 
         }
         #endregion

@@ -128,8 +128,8 @@ namespace Platformer
                     // to replicate an inital size of the particle
 
                     Vector2 distanceFromOrginialPosition = particle.Position - particle.OrginalPosition;
-                    float doublemagnitude = distanceFromOrginialPosition.Length();
-                    particle.Scaling = (doublemagnitude / particle.ParticleSize) * 0.75f;
+                    float distance = distanceFromOrginialPosition.Length();
+                    particle.Scaling = (distance / particle.ParticleSize) * 0.75f;
 
                     // Replace the particle list object with the new data
                     particleList[i] = particle;

@@ -58,9 +58,9 @@ namespace Platformer
                     if (PlayerStatHolder.SaveDevice != null)
                     {
                         var component = (EasyStorage.PlayerSaveDevice)PlayerStatHolder.SaveDevice;
-                        if (((GameComponent)screenManager).Game.Components.Contains(component))
+                        if (screenManager.Game.Components.Contains(component))
                         {
-                            ((GameComponent)screenManager).Game.Components.Remove(component);
+                            screenManager.Game.Components.Remove(component);
                         }
                     }
                     var message = new MessageBoxScreen("Signed Out", "You have signed out of your profile, can't continue.", "Ok", string.Empty, true);
@@ -72,7 +72,7 @@ namespace Platformer
 
         void ConfirmSignOutMessageBoxAccepted(object sender, PlayerIndexEventArgs e)
         {
-            SoundHelper.PlayMusic(((GameComponent)screenManager).Game.Content.Load<Song>("Sounds/Music/Menu Music"), SongTypeEnum.MainMenu);
+            SoundHelper.PlayMusic(screenManager.Game.Content.Load<Song>("Sounds/Music/Menu Music"), SongTypeEnum.MainMenu);
             LoadingScreen.Load(screenManager, false, null, new PressStartScreen()); 
         }
 

@@ -14,7 +14,7 @@ namespace Platformer
     {
         MenuEntry storyMenuEntry;
         MenuEntry challengeMenuEntry;
-        MenuEntry exitMenuEntry;
+        MenuEntry backMenuEntry;
 
         /// <summary>
         /// Constructor fills in the menu contents.
@@ -25,17 +25,17 @@ namespace Platformer
             // Create our menu entries.
             storyMenuEntry = new MenuEntry("Story");
             challengeMenuEntry = new MenuEntry("Challenge");
-            exitMenuEntry = new MenuEntry("Back");
+            backMenuEntry = new MenuEntry("Back");
 
             // Hook up menu event handlers.
             storyMenuEntry.Selected += StoryMenuEntrySelected;
             challengeMenuEntry.Selected += ChallengeMenuEntrySelected;
-            exitMenuEntry.Selected += OnCancel;
+            backMenuEntry.Selected += OnCancel;
 
             // Add entries to the menu.
             MenuEntries.Add(storyMenuEntry);
             MenuEntries.Add(challengeMenuEntry);
-            MenuEntries.Add(exitMenuEntry);
+            MenuEntries.Add(backMenuEntry);
         }
 
 
@@ -58,8 +58,8 @@ namespace Platformer
             storyMenuEntry.TextureSelected = content.Load<Texture2D>("Menus/Buttons/StorySelected");
             challengeMenuEntry.TextureNormal = content.Load<Texture2D>("Menus/Buttons/Challenge");
             challengeMenuEntry.TextureSelected = content.Load<Texture2D>("Menus/Buttons/ChallengeSelected");
-            exitMenuEntry.TextureNormal = content.Load<Texture2D>("Menus/Buttons/Back");
-            exitMenuEntry.TextureSelected = content.Load<Texture2D>("Menus/Buttons/BackSelected");
+            backMenuEntry.TextureNormal = content.Load<Texture2D>("Menus/Buttons/Back");
+            backMenuEntry.TextureSelected = content.Load<Texture2D>("Menus/Buttons/BackSelected");
 
             SoundHelper.PlayMusic(content.Load<Song>("Sounds/Music/Menu Music"), SongTypeEnum.MainMenu);
         }

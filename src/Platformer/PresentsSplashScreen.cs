@@ -15,7 +15,7 @@ namespace Platformer
 		Texture2D blackBackTexture;
 		float pauseAlpha;
 
-		float WaitTime = 3.0f;
+		float WaitTime = MaxTransitionTime;
         Effect effectPost;
         float m_Timer;
 
@@ -53,10 +53,10 @@ namespace Platformer
 
 
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Vector2 viewportSize = new Vector2(viewport.Width / 2, viewport.Height / 2);
+            Vector2 viewportCenter = new Vector2(viewport.Width / 2, viewport.Height / 2);
 
 
-            splashPosition = viewportSize - new Vector2((flashScreenTexture.Width / 2), (flashScreenTexture.Height / 2));
+            splashPosition = viewportCenter - new Vector2((flashScreenTexture.Width / 2), (flashScreenTexture.Height / 2));
 
 
         }
@@ -100,7 +100,7 @@ namespace Platformer
         {
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
-            Color transitionAlpha = new Color(1 - TransitionAlpha, 1 - TransitionAlpha, 1 - TransitionAlpha, 1- TransitionAlpha);
+            Color fadeColor = new Color(1 - TransitionAlpha, 1 - TransitionAlpha, 1 - TransitionAlpha, 1- TransitionAlpha);
 
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 
@@ -114,7 +114,7 @@ namespace Platformer
             if (TransitionAlpha != 1.0f)
 			{
 				spriteBatch.Begin();
-				spriteBatch.Draw(blackBackTexture, new Vector2(0, 0), transitionAlpha);
+				spriteBatch.Draw(blackBackTexture, new Vector2(0, 0), fadeColor);
 				spriteBatch.End();
 			}
 

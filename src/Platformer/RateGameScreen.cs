@@ -61,8 +61,6 @@ namespace Platformer
         /// </summary>
         public override void LoadContent()
         {
-            ContentManager content = ScreenManager.Game.Content;
-
             Vector2 textSize = ScreenManager.MessageFont.MeasureString("Thank you for playing Grand Theft Froot!!\nPlease help a Slug out and rate the game!");
 
             // Position of interest
