@@ -43,7 +43,7 @@ namespace Platformer
         //     The string representation of the current state.
         public override string ToString()
         {
-            return string.Format("Acceleration: {0}, IsActive: {1}", new object[] { this.Acceleration, this.IsActive });
+            return string.Format("Acceleration: {0}, IsActive: {1}", this.Acceleration, this.IsActive);
         }
     }
 }
